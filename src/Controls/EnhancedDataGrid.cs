@@ -1,5 +1,5 @@
 using ManagedCommon.Utils.Tracing;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using SetUp.ViewModel;
 using SetUp.Utils;
 using System;

@@ -1,4 +1,4 @@
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using SetUp.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;
@@ -9,11 +9,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using DataGrid = Microsoft.Windows.Controls.DataGrid;
-using DataGridCell = Microsoft.Windows.Controls.DataGridCell;
-using DataGridRow = Microsoft.Windows.Controls.DataGridRow;
-using DataGridColumn = Microsoft.Windows.Controls.DataGridColumn;
-using DataGridSelectionUnit = Microsoft.Windows.Controls.DataGridSelectionUnit;
+using DataGrid = System.Windows.Controls.DataGrid;
+using DataGridCell = System.Windows.Controls.DataGridCell;
+using DataGridRow = System.Windows.Controls.DataGridRow;
+using DataGridColumn = System.Windows.Controls.DataGridColumn;
+using DataGridSelectionUnit = System.Windows.Controls.DataGridSelectionUnit;
 
 namespace SetUp.Resources
 {

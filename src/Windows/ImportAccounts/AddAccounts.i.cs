@@ -12,7 +12,7 @@ using System.Windows.Threading;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using SetUp.Controls;
 using SetUp.Resources;
 using SetUp.Utils;
@@ -67,11 +67,11 @@ namespace SetUp.Windows.ImportAccounts
         }
 
 
-        private void DataGrid_RowEditEnding(object sender, Microsoft.Windows.Controls.DataGridRowEditEndingEventArgs e)
+        private void DataGrid_RowEditEnding(object sender, System.Windows.Controls.DataGridRowEditEndingEventArgs e)
         {
         }
 
-        private void DataGrid_CellEditEnding(object sender, Microsoft.Windows.Controls.DataGridCellEditEndingEventArgs e)
+        private void DataGrid_CellEditEnding(object sender, System.Windows.Controls.DataGridCellEditEndingEventArgs e)
         {
             SetUpTasksWPFViewModel.Instance.PreviousAccountCellRowIndex = e.Row.GetIndex();
             // Only the opening-balance column is range-checked. The column is found by its header
@@ -109,13 +109,13 @@ namespace SetUp.Windows.ImportAccounts
         public void SetFocusToFirstCell()
         {
             AccountDataGrid.Focus();
-            Microsoft.Windows.Controls.DataGridRow row = WPFVisualTreeHelper.GetRow(AccountDataGrid, 0);
+            System.Windows.Controls.DataGridRow row = WPFVisualTreeHelper.GetRow(AccountDataGrid, 0);
             if (row != null)
             {
                 row.IsSelected = true;
                 row.Focus();
             }
-            Microsoft.Windows.Controls.DataGridCell cell = WPFVisualTreeHelper.GetCell(AccountDataGrid, 0, 0);
+            System.Windows.Controls.DataGridCell cell = WPFVisualTreeHelper.GetCell(AccountDataGrid, 0, 0);
             if (cell != null)
             {
                 cell.Focus();

@@ -55,8 +55,8 @@ namespace SetUp.Windows.ImportContacts
 
         private void RadioButton_Click(object sender, RoutedEventArgs e)
         {
-            Microsoft.Windows.Controls.DataGridRow dataGridRow = sender as RadioButton != null
-                                        ? WPFVisualTreeHelper.FindVisualParent<Microsoft.Windows.Controls.DataGridRow>(
+            System.Windows.Controls.DataGridRow dataGridRow = sender as RadioButton != null
+                                        ? WPFVisualTreeHelper.FindVisualParent<System.Windows.Controls.DataGridRow>(
                                             sender as RadioButton)
                                         : null;
             int sent_index = dataGridRow.GetIndex();
@@ -67,7 +67,7 @@ namespace SetUp.Windows.ImportContacts
             {
                 dataGridRow.IsSelected = true;
                 if (selectedIndex >= 0)
-                    ((Microsoft.Windows.Controls.DataGridRow)dataGridContacts.ItemContainerGenerator.ContainerFromIndex(selectedIndex)).IsSelected = false;
+                    ((System.Windows.Controls.DataGridRow)dataGridContacts.ItemContainerGenerator.ContainerFromIndex(selectedIndex)).IsSelected = false;
             }
         }
 

@@ -64,9 +64,9 @@ namespace SetUp.Windows.ImportContacts
         /// </summary>
         public void SetFocusToFirstNameCell()
         {
-            var dg = WPFVisualTreeHelper.GetVisualChild<Microsoft.Windows.Controls.DataGrid>(this);
+            var dg = WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>(this);
             WPFVisualTreeHelper.GetRow(dg, 0).IsSelected = true;
-            Microsoft.Windows.Controls.DataGridCell cell = WPFVisualTreeHelper.GetCell(dg, 0, 4);
+            System.Windows.Controls.DataGridCell cell = WPFVisualTreeHelper.GetCell(dg, 0, 4);
             if (null != cell)
             {
                 cell.Focus();

@@ -6,10 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;
-using DataGrid = Microsoft.Windows.Controls.DataGrid;
+using DataGrid = System.Windows.Controls.DataGrid;
 
 namespace SetUp.Windows.ImportItems
 {

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;
-using DataGrid = Microsoft.Windows.Controls.DataGrid;
-using DataGridRow = Microsoft.Windows.Controls.DataGridRow;
-using DataGridCell = Microsoft.Windows.Controls.DataGridCell;
+using DataGrid = System.Windows.Controls.DataGrid;
+using DataGridRow = System.Windows.Controls.DataGridRow;
+using DataGridCell = System.Windows.Controls.DataGridCell;
 
 namespace SetUp.Windows.ImportItems
 {

@@ -94,7 +94,7 @@ namespace SetUp.Windows.ImportLeads
         {
             // The row has to be realized in the visual tree of the first DataGrid under this
             // window.
-            Control cell = (Control)WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<Microsoft.Windows.Controls.DataGrid>
+            Control cell = (Control)WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>
                 (this), row);
             cell.BorderBrush = new BrushConverter().ConvertFromString("#5E7ECC") as SolidColorBrush;
             cell.BorderThickness = new Thickness(0, 0, 0, 2);
@@ -102,7 +102,7 @@ namespace SetUp.Windows.ImportLeads
 
         private void ResetBorderBrush(int row)
         {
-            Control cell = (Control)WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<Microsoft.Windows.Controls.DataGrid>
+            Control cell = (Control)WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>
                 (this), row);
             cell.BorderThickness = new Thickness(0, 0, 0, 0);
         }

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using SetUp.Utils;
 using SetUp.Controls;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using SetUp.ViewModel;
 using LeadCenter.Model;
@@ -32,7 +32,7 @@ namespace SetUp.Windows.ImportLeads
         /// </summary>
         void RadioButton_Click(object sender, RoutedEventArgs e)
         {
-            Microsoft.Windows.Controls.DataGridRow row = WPFVisualTreeHelper.FindVisualParent<Microsoft.Windows.Controls.DataGridRow>(sender as RadioButton);
+            System.Windows.Controls.DataGridRow row = WPFVisualTreeHelper.FindVisualParent<System.Windows.Controls.DataGridRow>(sender as RadioButton);
 
             int newSelected = row.GetIndex();
             int oldSelected = dataGridImportedLeads.SelectedIndex;
@@ -40,7 +40,7 @@ namespace SetUp.Windows.ImportLeads
             {
                 row.IsSelected = true;        
                 //For deselection
-                Microsoft.Windows.Controls.DataGridRow item = (Microsoft.Windows.Controls.DataGridRow)dataGridImportedLeads.ItemContainerGenerator.ContainerFromIndex(oldSelected);
+                System.Windows.Controls.DataGridRow item = (System.Windows.Controls.DataGridRow)dataGridImportedLeads.ItemContainerGenerator.ContainerFromIndex(oldSelected);
                 if (item != null)
                     item.IsSelected = false;
             }          

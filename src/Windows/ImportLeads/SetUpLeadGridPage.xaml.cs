@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using SetUp.Utils;
-using Microsoft.Windows.Controls;
+using System.Windows.Controls;
 using System.Windows.Navigation;
 using SetUp.ViewModel;
 using LeadCenter.Model;
@@ -53,11 +53,11 @@ namespace SetUp.Windows.ImportLeads
         {
             // Commits any edit in progress before focus moves to the first cell.
             LeadImportGrid.dataGridImportedLeads.CommitEdit();
-            Microsoft.Windows.Controls.DataGrid localDataGrid = LeadImportGrid.dataGridImportedLeads;
+            System.Windows.Controls.DataGrid localDataGrid = LeadImportGrid.dataGridImportedLeads;
             if (localDataGrid.Items.Count > 0)
             {
                 WPFVisualTreeHelper.GetRow(localDataGrid, 0).IsSelected = true;
-                Microsoft.Windows.Controls.DataGridCell cellEntry = WPFVisualTreeHelper.GetCell(localDataGrid, 0, 0);
+                System.Windows.Controls.DataGridCell cellEntry = WPFVisualTreeHelper.GetCell(localDataGrid, 0, 0);
                 // GetCell can return null when the row has no container yet; in that case no edit
                 // is started.
                 if (cellEntry != null)

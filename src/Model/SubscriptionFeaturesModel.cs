@@ -1,7 +1,5 @@
-using EISIntegrator;
 using LeftNavigationPane.MyApplications.Model;
 using LeftNavigationPane.MyApplications.ViewModel;
-using ManagedCommon.BusienssObjects;
 using ManagedCommon.Model;
 using ManagedCommon.Utils.Tracing;
 using ManagedConfigEngine;
@@ -16,7 +14,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.ComponentModel.Composition.Primitives;
 using System.Linq;
 using System.Windows.Threading;
-using ManagedCommon.Data;
 using ManagedCommon.Utils;
 using ROAHelper.Utils;
 using System.Collections;

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using SetUp.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;
-using SetUp.ViewModelUtils;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -1,6 +1,5 @@
 namespace SetUp.Utils {
   using DataSyncUtils;
-  using LeftNavigationPane.Utils;
   using ManagedCommon;
   using ManagedCommon.Utils.Tracing;
   using SetUp.QIM;

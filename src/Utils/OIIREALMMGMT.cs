@@ -1,4 +1,3 @@
-using ManagedCommon.Utils.ExceptionHandling;
 using ManagedCommon.Utils.Tracing;
 using System;
 using System.Runtime.InteropServices;

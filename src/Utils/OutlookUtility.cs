@@ -8,7 +8,7 @@ namespace SetUp.Utils {
   using LeadCenter.Model;
   using ManagedCommon.Utils.Tracing;
   using Newtonsoft.Json;
-  using Outlook;
+  using Outlook = Microsoft.Office.Interop.Outlook;
   using Redemption;
   using SetUp.ViewModel;
 
@@ -19,7 +19,7 @@ namespace SetUp.Utils {
     /// <summary>
     /// Instance of the outlook application
     /// </summary>
-    static Application m_oApplication;
+    static Outlook.Application m_oApplication;
 
     /// <summary>
     /// OutlookManager Singleton Instance
@@ -92,7 +92,7 @@ namespace SetUp.Utils {
               if (rFolders != null && rFolders.Count > 0) {
                 foreach (RDOFolder rFolder in rFolders) {
                   if (rFolder.Name != "Sync Issues" && rFolder.Name != "Search Folders" && rFolder.Name != "Deleted Items") {
-                    if (rFolder.DefaultItemType == OlItemType.olContactItem) {
+                    if (rFolder.DefaultItemType == Outlook.OlItemType.olContactItem) {
                       // Only direct children of each store's root are scanned. Contact folders
                       // nested deeper are not included.
                       hTable.Add(rFolder, rFolder.Name);
@@ -115,7 +115,7 @@ namespace SetUp.Utils {
     private void QuerySubFolders(RDOFolder givenRDOFolder, Dictionary<RDOFolder, string> hTable, RDOStore rStore) {
       if (givenRDOFolder.Folders != null && givenRDOFolder.Folders.Count > 0) {
         foreach (RDOFolder subRDOFolder in givenRDOFolder.Folders) {
-          if (subRDOFolder.DefaultItemType == OlItemType.olContactItem) {
+          if (subRDOFolder.DefaultItemType == Outlook.OlItemType.olContactItem) {
             hTable.Add(subRDOFolder, subRDOFolder.Name);
           }
           QuerySubFolders(subRDOFolder, hTable, rStore);

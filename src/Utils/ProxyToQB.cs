@@ -1,5 +1,3 @@
-using StartupInterView;
-using StartupInterView.ExceptionHandler;
 using System;
 using System.IO;
 using System.Net.NetworkInformation;
@@ -8,14 +6,10 @@ using System.Text;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
-using LeftNavigationPane.LeftNavigationPane.Utils;
 using System.Collections.Concurrent;
 using SetUp.IPPAPIs;
-using IUSIntegrator.IUSIntegratorHelper;
 using System.Resources;
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.Utils.Transactions;
-using ManagedCommon.Utils.InputValidation;
 using System.Deployment.Application;
 
 namespace SetUp.Utils

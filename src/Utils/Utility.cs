@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using ROAHelper.Model;
 using ROAHelper.Utils;
 using SetUp.ViewModel;
-using SyncManagerClientLib.Utils.DBHelper;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,9 +1,6 @@
 namespace SetUp.Utils {
   using DataSyncUtils;
   using ManagedCommon.Utils.Tracing;
-  using Webgility;
-  using MetalCommon.QIM;
-  using LeftNavigationPane.Utils;
   using Newtonsoft.Json;
   using System;
   using System.ComponentModel;

@@ -6,53 +6,33 @@ using System.Windows;
 using System.Windows.Forms;
 
 using SetUp;
-using SetUp.BL.LeadCenterIntegrationRules;
 using SetUp.Utils;
-using SetUp.BL.UserRule;
-using SetUp.EISData;
 using SetUp.Windows;
-using SetUp.Plugin;
 using SetUp.QIM;
 
 using SetUp.Windows.ECommerce;
 using SetUp.ViewModel;
-using SetUp.Dashboard.Helpers;
 
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.GlobalConstants;
 
-using IAM.ViewModel;
-using IAM.ECommerceCommunication;
 
 using ROAHelper;
 
-using LeftNavigationPane.Model;
 using LeftNavigationPane.MyApplications.Model;
-using LeftNavigationPane.MyApplications.Converter;
-using LeftNavigationPane.MyApplications.Constants;
 
 using PAuthHelper.Utils;
 
-using IPPLogin.ModelAObjects;
-using IPPLogin.Model;
-using IPPLogin.Constants;
-using IPPLogin.CommonUtilityClasses;
-using IPPLogin.QBAuthenticationPageInterpretor.CommonFunctionHelper;
 
 using ManagedConfigEngine;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using ESOpportunity;
 using System.Windows.Automation;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using SyncManagerClientLib;
 using System.Threading;
 using System.Windows.Interop;
-using ManagedCommon.Resources;
-using SetUp.FrequentPlan;
 
 namespace SetUp.ViewModel
 {

@@ -8,38 +8,24 @@ using System.Windows.Interop;
 using System.Windows.Automation;
 
 using SetUp;
-using SetUp.BL.LeadCenterIntegrationRules;
 using SetUp.QIM;
 using SetUp.Utils;
 using SetUp.Windows;
 using SetUp.Resources;
-using SetUp.Dashboard.Helpers;
 using SetUp.Windows.ECommerce; 
 using SetUp.ViewModel;
 
 using ManagedCommon.Utils.Tracing;
-using ManagedCommon.GlobalConstants;
 
-using IAM.ViewModel;
 
-using LeftNavigationPane.Model;
 using LeftNavigationPane.MyApplications.Model;
-using LeftNavigationPane.MyApplications.Converter;
-using LeftNavigationPane.MyApplications.Constants;
 
 using ROAHelper;
-using IPPLogin.ModelAObjects;
-using IPPLogin.CommonUtilityClasses;
-using IPPLogin.Model;
-using IPPLogin.QBAuthenticationPageInterpretor.CommonFunctionHelper;
-using IPPLogin.Constants;
 using ManagedConfigEngine;
 using PAuthHelper.Utils;
 using Newtonsoft.Json.Linq;
-using ManagedCommon.Resources;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using SyncManagerClientLib;
 
 namespace SetUp.ViewModel
 {

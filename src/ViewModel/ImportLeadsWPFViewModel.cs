@@ -4,15 +4,10 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using IPPLogin;
 using LeadCenter.Interfaces;
 using LeadCenter.Model;
-using LeadCenter.Utils;
 using LeadCenter.ViewModel;
 using LeftNavigationPane.MyApplications.Model;
-using ManagedCommon.BusienssObjects;
-using ManagedCommon.Utils.Helpers;
-using ManagedCommon.Utils.Settings;
 using ManagedCommon.Utils.Tracing;
 
 namespace SetUp.ViewModel

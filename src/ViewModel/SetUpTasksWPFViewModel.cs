@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using SetUp.Commands;
 using SetUp.Resources;
 using System.Windows;
-using SetUp.Properties;
 using SetUp.Controls;
 using SetUp.Utils;
 using System.Xml;

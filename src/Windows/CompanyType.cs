@@ -72,7 +72,7 @@ namespace SetUp.Windows
                 AutomationProperties.SetName(rdbPartnllb, rdbPartnllb.Content + "," + lblParnter.Content);
                 AutomationProperties.SetName(rdbllc, rdbllc.Content.ToString());
                 AutomationProperties.SetName(rdbllc2, rdbllc2.Content.ToString());
-                AutomationProperties.SetName(rdbCorp, rdbCorp.Content + lblCorp1.Content + "," + lblCorp.Content);
+                AutomationProperties.SetName(rdbCorp, rdbCorp.Content.ToString() + lblCorp1.Content + "," + lblCorp.Content);
                 AutomationProperties.SetName(rdbScorp, rdbScorp.Content + "," + lblSCorp.Content);
                 AutomationProperties.SetName(rdbNonProfit, rdbNonProfit.Content + "," + lblNP.Content);
                 AutomationProperties.SetName(rdbOther, rdbOther.Content.ToString());

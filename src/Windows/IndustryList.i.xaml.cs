@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Xml;
-using SetUp.Utils.Constants;
+using static SetUp.Utils.Constants;
 using System.Windows.Automation;
 using ManagedCommon.Utils.Tracing;
 

@@ -82,7 +82,7 @@ namespace SetUp.Windows
                 // through the delayed call.
                 CloseWindow();
                 string commandUrl = ConfigEngine.Instance.GetValue("NudgeConfig", "FtuDashboardurl");
-                if (Helper.IsNullOrEmpty(commandUrl))
+                if (ManagedConfigEngine.Helper.IsNullOrEmpty(commandUrl))
                 {
                     commandUrl = ftuDashboardCommand;
                 }

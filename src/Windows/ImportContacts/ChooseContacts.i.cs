@@ -12,7 +12,7 @@ using System.Windows.Threading;
 using System.Windows.Forms;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using SetUp.Utils;
-using SetUp.Utils.Constants;
+using static SetUp.Utils.Constants;
 using SetUp.ViewModel;
 using Redemption;
 

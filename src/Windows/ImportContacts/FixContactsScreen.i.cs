@@ -6,7 +6,6 @@ namespace SetUp.Windows.ImportContacts
     using SetUp.ViewModel;
     using SetUp.Utils;
     using System.Collections.ObjectModel;
-    using SetUp.AccountCreation;
     using System;
     using System.Windows.Threading;
     using System.IO;

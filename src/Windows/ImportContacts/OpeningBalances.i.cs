@@ -7,7 +7,6 @@ namespace SetUp.Windows.ImportContacts
     using System.Windows.Input;
     using SetUp.ViewModel;
     using System.Linq;
-    using SetUp.AccountCreation;
     using System.Windows.Interop;
     using System.Collections.ObjectModel;
     using SetUp.Utils;

@@ -3,11 +3,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using SetUp.Utils;
-using SetUp.Windows.Common;
-using SetUp.Utils.EISIntegrationServices;
 using ContactEntityWrapper = SetUp.EntityWrapper.ContactEntityWrapper;
-using ManagedCommon.Utils.EISIntegration.Entity;
-using ManagedCommon.Utils.Managers;
 
 namespace SetUp.Windows.ImportContacts
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using SetUp.Utils;
-using SetUp.Utils.Constants;
+using static SetUp.Utils.Constants;
 
 namespace SetUp.Windows.ImportItems
 {

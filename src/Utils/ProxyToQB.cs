@@ -981,7 +981,7 @@ namespace SetUp.Utils
         /// fetching call, or true if no fetch has run in this process. With fetch true a thrown
         /// call is traced and the previous cached value is returned unchanged.
         /// </summary>
-        public bool OIIDuringCreateCompany(bool fetch)
+        public bool OIIDuringCreateCompany(bool fetch = false)
         {
             try
             {
@@ -1076,6 +1076,46 @@ namespace SetUp.Utils
                 ManagedCommon.Utils.Tracing.TraceMessage.Error("Error in fetching the primary userId -" + ex);
             }
             return sMMAUserIdFromApi;
+        }
+
+        /// <summary>
+        /// The sign-in prompt facts the host keeps for tracking.
+        /// </summary>
+        public enum OIIFactsFields
+        {
+            OII_FACTS_PRE_ADDUSER_PREROA_SHOWN,
+            OII_FACTS_PRE_FILEOPEN_PREROA_SHOWN,
+            OII_FACTS_CF_FOR_MYSELF,
+            OII_FACTS_OII_REMAININGSKIP_DAYS,
+            OII_FACTS_CF_FOR_SOMEONEELSE,
+            OII_FACTS_OII_SKIPPED
+        }
+
+        public static void UpdateFactsForTracking(OIIFactsFields field, string value)
+        {
+            try
+            {
+                FEATURESBRIDGE.UpdateFactsForTracking((int)field, value);
+            }
+            catch (Exception ex)
+            {
+                TraceMessage.Error("Error updating the tracking fact " + field + " -" + ex);
+            }
+        }
+
+        /// <summary>
+        /// Stores the given email as the company owner's (admin) email in the file's preferences.
+        /// </summary>
+        public static void SetOwnersEmailIDFromPrefs(string emailId)
+        {
+            try
+            {
+                FEATURESBRIDGE.SetOwnersEmailIDFromPrefs(emailId);
+            }
+            catch (Exception ex)
+            {
+                TraceMessage.Error("Error setting the owner's email ID -" + ex);
+            }
         }
 
         public static void TrackROAE(string strMessage)

@@ -1,0 +1,13 @@
+#!/bin/sh
+# Builds the stand-in of the host's bridge libraries (host.c) into OUTDIR under every name the
+# library imports, and puts host.ini beside it. Usage: build.sh OUTDIR
+set -e
+out="${1:?usage: build.sh OUTDIR}"
+here="$(cd "$(dirname "$0")" && pwd)"
+mkdir -p "$out"
+gcc -shared -fPIC -O2 -Wall -fvisibility=hidden -o "$out/FeaturesBridge.dll" "$here/host.c" -ldl -lpthread
+# Links, not copies: the loader then sees one file and the three names share one host state.
+for name in FeaturesBridge.DLL RealmMgmt.DLL; do
+	ln -f "$out/FeaturesBridge.dll" "$out/$name" 2>/dev/null || cp "$out/FeaturesBridge.dll" "$out/$name"
+done
+cp "$here/host.ini" "$out/host.ini"

@@ -2,6 +2,7 @@ namespace SetUp.Utils
 {
     public static class Constants
     {
+        public const char COLON = ':';
         public const string COMPANYFILECREATE = "CompanyfileCreate";
         public const string CREATE_COMPANY_TRACKING = "CREATECOMPANY";
         public const string DELETED_ITEMS = "Deleted Items";
@@ -15,6 +16,7 @@ namespace SetUp.Utils
         public const string RealmManagementRemindMeFrequency = "Frequency";
         public const string RemindMeFrequency = "RemindMeFrequency";
         public const string SEARCH_FOLDERS = "Search Folders";
+        public const char SEMICOLON = ';';
         public const string SYNCH_ISSUES = "Sync Issues";
         /// <summary>
         /// Settings key string, kept exactly as spelled, including its case.

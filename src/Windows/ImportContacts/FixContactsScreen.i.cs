@@ -98,9 +98,8 @@ namespace SetUp.Windows.ImportContacts
                     {
                         TraceMessage.Info("Importing Contacts from Setup Window for a Customer/Vendor/Employee started.");
                         ProxyToQB proxyToQbProxy = new ProxyToQB();
-                        proxyToQbProxy.SaveQBContacts(xmlString);
-                        e.Result = true;
-                        TraceMessage.Info("Importing of contacts finished successfully");
+                        e.Result = proxyToQbProxy.SaveQBContacts(xmlString);
+                        TraceMessage.Info("Importing of contacts finished, result: " + e.Result);
                     }
                     catch (Exception ex)
                     {

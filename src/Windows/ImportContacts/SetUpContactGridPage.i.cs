@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using SetUp.Utils;
-using ContactEntityWrapper = SetUp.EntityWrapper.ContactEntityWrapper;
 
 namespace SetUp.Windows.ImportContacts
 {

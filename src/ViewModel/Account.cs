@@ -44,10 +44,8 @@ namespace SetUp.ViewModel
         /// </summary>
         private void validateMe()
         {
-            // String.Trim returns a new string, so _accntNumber itself keeps its spaces after this
-            // line.
             if (_accntNumber != null)
-                _accntNumber.Trim();
+                _accntNumber = _accntNumber.Trim();
 
             if (String.IsNullOrEmpty(_accntname))
             {
@@ -94,7 +92,7 @@ namespace SetUp.ViewModel
                         if (!isValidAccntName)
                         {
                             SetUpTasksWPFViewModel.Instance.AddBadAccountCell(SetUpTasksWPFViewModel.Instance.PreviousAccountCellRowIndex);
-                            MessageBox.Show(Resource.errMsgAccntNameExistsInQB);
+                            MessageBox.Show(String.Format(Resource.errMsgAccntNameExistsInQB, value));
                             // The rejected name is stored and announced before the throw so the
                             // grid still shows what was typed and the row is marked in error; the
                             // exception then lets the binding reject the edit.

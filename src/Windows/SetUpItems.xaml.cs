@@ -94,7 +94,8 @@ namespace SetUp.Windows
                 // The type chosen on the first step decides how the items are saved, so the choose
                 // screen must keep its selection until this point.
                 ChosenRadioButton itemType = this.chooseItemsScreen.SelectedType();
-                this.fixItemsScreen.saveQBItems(itemType);
+                if (!this.fixItemsScreen.saveQBItems(itemType))
+                    return;
                 SetUpTasksWPFViewModel.Instance.clearNameListOfItemsDictionary();
                 SetUpTasksWPFViewModel.Instance.DuplicateItemsFromSource.Clear();
                 SetUpTasksWPFViewModel.Instance.DuplicateItemsFromQB.Clear();

@@ -94,7 +94,7 @@ namespace SetUp.Windows.ImportAccounts
                         // close to the limit may compare differently than its typed text suggests.
                         if (f > openBalLimit)
                         {
-                            System.Windows.MessageBox.Show(Resource.errMsgAccntOpenBalFormat);
+                            System.Windows.MessageBox.Show(String.Format(Resource.errMsgAccntOpenBalFormat, ((Account)e.Row.Item).AccntName));
                             return;
                         }
                     }
@@ -161,7 +161,7 @@ namespace SetUp.Windows.ImportAccounts
                         if (string.Equals(accntnm.ToString(), accntNm2Search,
                             System.StringComparison.CurrentCultureIgnoreCase))
                         {
-                            System.Windows.MessageBox.Show(Resource.errMsgAccntNameExistsInQB);
+                            System.Windows.MessageBox.Show(String.Format(Resource.errMsgAccntNameExistsInQB, accntNm2Search));
                             return false;
                         }
                     }
@@ -179,7 +179,7 @@ namespace SetUp.Windows.ImportAccounts
                         howManyOccurences++;
                     if (howManyOccurences == 2)
                     {
-                        System.Windows.MessageBox.Show(Resource.errMsgAccntNameDup);
+                        System.Windows.MessageBox.Show(String.Format(Resource.errMsgAccntNameDup, accntNm2Search));
                         return false;
                     }
                 }
@@ -193,7 +193,8 @@ namespace SetUp.Windows.ImportAccounts
             // are reported with the duplicate-name message.
             if (SetUpTasksWPFViewModel.Instance.BadAccountCellExist())
             {
-               System.Windows.MessageBox.Show(Resource.errMsgAccntNameDup);
+               string badName = SetUpTasksWPFViewModel.Instance.Accounts.Where((a, i) => SetUpTasksWPFViewModel.Instance.IsBadAccountCell(i)).Select(a => a.AccntName).FirstOrDefault();
+               System.Windows.MessageBox.Show(String.Format(Resource.errMsgAccntNameDup, badName));
                return false;
             }
 
@@ -201,7 +202,11 @@ namespace SetUp.Windows.ImportAccounts
             // is valid.
             if (ValidateBeforeSave())
             {
-                SaveToQB();
+                if (!SaveToQB())
+                {
+                    System.Windows.MessageBox.Show("Adding of bank accounts failed", "Add Bank Accounts");
+                    return false;
+                }
                 // The grid is cleared after sending so the same accounts are not sent again on the
                 // next save.
                 SetUpTasksWPFViewModel.Instance.Accounts.Clear();
@@ -217,7 +222,7 @@ namespace SetUp.Windows.ImportAccounts
             }
         }
 
-        void SaveToQB()
+        bool SaveToQB()
         {
             // With no accounts, nothing is serialized or sent.
             if (SetUpTasksWPFViewModel.Instance.Accounts.Count > 0)
@@ -242,8 +247,9 @@ namespace SetUp.Windows.ImportAccounts
                 // declaration. Only the QBAccountsAdd element and its contents are passed on.
                 int nEndPos = xmlData.IndexOf("<QBAccountsAdd");
                 xmlData = xmlData.Substring(nEndPos);
-                m_ProxyToQB.SaveQBAccounts(xmlData);
+                return m_ProxyToQB.SaveQBAccounts(xmlData);
             }
+            return true;
         }
 
         /// <summary>

@@ -35,9 +35,9 @@ namespace SetUp.Windows.ImportItems
 
         /// <summary>
         /// Does nothing unless this screen is visible and there is at least one item. The chosen
-        /// type goes to the proxy as the enum's integer value.
+        /// type goes to the proxy as the enum's integer value. False when the host refuses them.
         /// </summary>
-        public void saveQBItems(SetUpItems.ChosenRadioButton rbType)
+        public bool saveQBItems(SetUpItems.ChosenRadioButton rbType)
         {
             if (this.Visibility == System.Windows.Visibility.Visible)
             {
@@ -61,11 +61,16 @@ namespace SetUp.Windows.ImportItems
                     strXml = strXml.Substring(Len);
 
                     ProxyToQB proxy_to_qb = new ProxyToQB();
-                    proxy_to_qb.SaveQBItems(strXml, (int)rbType);
+                    if (!proxy_to_qb.SaveQBItems(strXml, (int)rbType))
+                    {
+                        MessageBox.Show("Adding of items failed", "Add Items");
+                        return false;
+                    }
                     // Listeners reload only after the save call returns.
                     SetUpTasksWPFViewModel.Instance.RaiseLoadData();
                 }
             }
+            return true;
         }
 
         private String UTF8ByteArrayToString(Byte[] characters)

@@ -35,5 +35,15 @@ namespace SetUp.Windows
         {
             setUpContacts.Visibility = Visibility.Visible;
         }
+
+        private void itemsTask_Click(object sender, RoutedEventArgs e)
+        {
+            setUpItems.Visibility = Visibility.Visible;
+        }
+
+        private void accountsTask_Click(object sender, RoutedEventArgs e)
+        {
+            setUpAccounts.Visibility = Visibility.Visible;
+        }
     }
 }

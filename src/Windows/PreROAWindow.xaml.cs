@@ -219,8 +219,9 @@ namespace SetUp.Windows
             // after it runs once that dialog returns.
             if (!SetUp.Utils.Helper.ShowPreROAScreen)
             {
-                // bUserClosedManually is still true here, so Window_Closing will ask for
-                // confirmation before closing.
+                // This is a programmatic close, so the confirmation prompt in Window_Closing is
+                // skipped.
+                bUserClosedManually = false;
                 this.Close();
                 RemindMeLoginWindow wizard = new RemindMeLoginWindow(SetUp.Utils.Helper.SourceWorkflow, this);
                 wizard.ShowTheWindow();

@@ -425,6 +425,15 @@ namespace SetUp.Windows
                 else if (!this.IsTextBoxBlank(TextBoxValue) && !this.IsStringMatching())
                 {
                     this.SetIndustryError(false);
+                    // An industry typed in full counts as picked, so its ID is taken as well.
+                    foreach (DataRow row in dttblIndustryInfo.Rows)
+                    {
+                        if (TextBoxValue == row.ItemArray[0].ToString())
+                        {
+                            this.StrNameIndustryList = TextBoxValue;
+                            this.StrIDIndustryList = row.ItemArray[2].ToString();
+                        }
+                    }
                 }
                 this.lstBox_Industry.Visibility = Visibility.Hidden;
             }
@@ -1250,15 +1259,15 @@ namespace SetUp.Windows
         private void PopupIndustry_Closed(object sender, EventArgs e)
         {
             IndustryList objIndustryList = (IndustryList)sender;
-            // The ID is taken from the popup even when it returns no name, so closing without
-            // choosing can clear StrIDIndustryList while the old text remains.
             if (objIndustryList.strIndustryList != "")
             {
                 txtBox_IndustryList.Text = StrNameIndustryList = objIndustryList.strIndustryList;
                 this.ManageIndustryStatus(false);
             }
 
-            this.StrIDIndustryList = objIndustryList.StrIdIndustryList;
+            // The popup gives an ID only when OK picked an industry; a cancel keeps the chosen one.
+            if (objIndustryList.StrIdIndustryList != null)
+                this.StrIDIndustryList = objIndustryList.StrIdIndustryList;
             if (!this.IsStringMatching())
             {
                 lstBox_Industry.Visibility = Visibility.Hidden;

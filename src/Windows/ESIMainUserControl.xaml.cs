@@ -657,9 +657,9 @@ namespace SetUp.Windows
             merchantOrderToBeCreated.Locale = LOCALEENUS;
             merchantOrderToBeCreated.BusinessInfo = new OnBoardingServiceAccess.CDM.BusinessInfo();
             // new string(...ToCharArray()) copies each field so the worker never reads the live
-            // text boxes. A null StrNameIndustryList throws here.
+            // text boxes.
             merchantOrderToBeCreated.BusinessInfo.DBA = new string(DetailScreen.txtBox_BusinessName.Text.ToCharArray());
-            merchantOrderToBeCreated.BusinessInfo.LegalName = new string(BusinessInformation.txtBoxLegalName.Text.ToCharArray());
+            merchantOrderToBeCreated.BusinessInfo.LegalName = new string(DetailScreen.txtBox_BusinessName.Text.ToCharArray());
             merchantOrderToBeCreated.BusinessInfo.IndustryName = new string(DetailScreen.StrNameIndustryList.ToCharArray());
             ownershipType = GetMappedCompanyType(DetailScreen.cmbBox_TaxStructure.SelectedItem.ToString());
             merchantOrderToBeCreated.BusinessInfo.OwnershipType = ownershipType;
@@ -686,11 +686,11 @@ namespace SetUp.Windows
             }
 
             merchantOrderToBeCreated.BusinessInfo.BusinessAddress = new OnBoardingServiceAccess.CDM.PhysicalAddress();
-            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.Line1 = new string(BusinessInformation.txtBoxAddress1.Text.ToCharArray());
-            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.Line2 = new string(BusinessInformation.txtBoxAddress2.Text.ToCharArray());
-            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.City = new string(BusinessInformation.txtBoxCity.Text.ToCharArray());
-            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.CountrySubDivisionCode = new string(BusinessInformation.StateName.ToCharArray());
-            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.PostalCode = new string(BusinessInformation.txtBoxZip.Text.ToCharArray());
+            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.Line1 = new string(DetailScreen.txtBoxAddress1.Text.ToCharArray());
+            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.Line2 = new string(DetailScreen.txtBoxAddress2.Text.ToCharArray());
+            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.City = new string(DetailScreen.txtBoxCity.Text.ToCharArray());
+            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.CountrySubDivisionCode = new string(DetailScreen.StateName.ToCharArray());
+            merchantOrderToBeCreated.BusinessInfo.BusinessAddress.PostalCode = new string(DetailScreen.txtBoxZip.Text.ToCharArray());
             merchantOrderToBeCreated.BusinessInfo.BusinessEmail = new OnBoardingServiceAccess.CDM.EmailAddress();
             merchantOrderToBeCreated.BusinessInfo.BusinessEmail.Address = new string(IPPLogin.GetCurrentEmailid().ToCharArray());
             merchantOrderToBeCreated.BusinessInfo.BusinessWebSite = new OnBoardingServiceAccess.CDM.WebSiteAddress();
@@ -698,7 +698,7 @@ namespace SetUp.Windows
             merchantOrderToBeCreated.BusinessInfo.BusinessPhone = new OnBoardingServiceAccess.CDM.TelephoneNumber();
             // Only the digits of the phone number are sent. For example, (555) 123-4567 becomes
             // 5551234567.
-            string modifiedPhone = Regex.Replace(BusinessInformation.txtBoxPhone.Text, "[^\\d]", "");
+            string modifiedPhone = Regex.Replace(DetailScreen.txtBoxPhone.Text, "[^\\d]", "");
             merchantOrderToBeCreated.BusinessInfo.BusinessPhone.FreeFormNumber = new string(modifiedPhone.ToCharArray());
             merchantOrderToBeCreated.BusinessInfo.BusinessOwner = new List<BusinessOwner>();
             businessOwner = new BusinessOwner();

@@ -16,6 +16,8 @@ namespace SetUp.Windows.ImportLeads
         public ImportLeadWindow()
         {
             InitializeComponent();
+            // The pages bind to the view model (SetUpLeadGridPage's grid to Leads).
+            DataContext = ImportLeadsWPFViewModel.Instance;
             // FixLeadsScreen shows its progress window over this host window and closes it after a
             // successful import.
             LeadsScreen.HostImportLeadWindow = this;

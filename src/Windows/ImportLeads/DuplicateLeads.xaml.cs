@@ -155,7 +155,10 @@ namespace SetUp.Windows.ImportLeads
             }
             if (this.Visibility == Visibility.Visible)
             {
-                
+                // The re-resolve clears both duplicate lists, so the other list's leads go back into Leads too.
+                ObservableCollection<ImportedLead> otherLeads = DuplicateLeadType == DuplicateType.FromSource ? ImportLeadsWPFViewModel.Instance.DuplicateLeadsFromQB : ImportLeadsWPFViewModel.Instance.DuplicateLeadsFromSource;
+                foreach (ImportedLead lead in otherLeads.ToArray())
+                    ImportLeadsWPFViewModel.Instance.Leads.Add(lead);
                 ImportLeadsWPFViewModel.Instance.resolveLeadsDuplicates();
             }
         }

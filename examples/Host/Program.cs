@@ -19,6 +19,9 @@ namespace Host
             Window window;
             switch (screen)
             {
+                case "import-leads":
+                    window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
+                    break;
                 default:
                     Console.Error.WriteLine("usage: Host SCREEN [--signed-in]");
                     return 2;

@@ -262,6 +262,9 @@ namespace SetUp.Utils
         public static extern void UpdateFactsForTracking(int field, string value);
 
         [DllImport("FeaturesBridge.dll")]
+        public static extern void UpdateOIISkipCount(string userId, string frequency);
+
+        [DllImport("FeaturesBridge.dll")]
         public static extern void SetOwnersEmailIDFromPrefs(string emailId);
 
         [DllImport("FeaturesBridge.dll")]

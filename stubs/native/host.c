@@ -392,6 +392,16 @@ EXPORT bool OIIDuringCreateCompany(void) { return flag("OIIDuringCreateCompany")
 EXPORT bool IsGuestUserWorkflowDisabledFromDCE(void) { return flag("GuestUserWorkflowDisabled"); }
 EXPORT bool CheckIdentityManagerOAuthTokensExist(void) { return flag("OAuthTokensExist"); }
 EXPORT int getOIINonAdminSkipCount(void) { return number("OIINonAdminSkipCount"); }
+/* The back office records a skip only for frequency "1"; the count is what getOIINonAdminSkipCount reads. */
+EXPORT void UpdateOIISkipCount(const char *userId, const char *frequency)
+{
+	char buf[16];
+	(void)userId;
+	if (frequency && strcmp(frequency, "1") == 0) {
+		snprintf(buf, sizeof buf, "%d", number("OIINonAdminSkipCount") + 1);
+		HostSet("OIINonAdminSkipCount", buf);
+	}
+}
 
 /* The host reads its settings afresh for the interview; false when it has none. */
 EXPORT bool QuickSetupInitializeMiscFields(void)

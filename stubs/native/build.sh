@@ -1,6 +1,6 @@
 #!/bin/sh
 # Builds the stand-in of the host's bridge libraries (host.c) into OUTDIR under every name the
-# library imports, and puts host.ini beside it. Usage: build.sh OUTDIR
+# library imports, and puts host.ini and the addendum files it names (adr/) beside it. Usage: build.sh OUTDIR
 set -e
 out="${1:?usage: build.sh OUTDIR}"
 here="$(cd "$(dirname "$0")" && pwd)"
@@ -11,3 +11,4 @@ for name in FeaturesBridge.DLL RealmMgmt.DLL; do
 	ln -f "$out/FeaturesBridge.dll" "$out/$name" 2>/dev/null || cp "$out/FeaturesBridge.dll" "$out/$name"
 done
 cp "$here/host.ini" "$out/host.ini"
+cp -r "$here/adr" "$out/"

@@ -82,7 +82,7 @@ namespace SetUp.Utils
         /// </summary>
         public static string UTF8ByteArrayToString(byte[] bytes)
         {
-            UTF8Encoding encoding = new UTF8Encoding();
+            UTF8Encoding encoding = new UTF8Encoding(true);
             byte[] preamble = encoding.GetPreamble();
             int start = 0;
             if (bytes.Length >= preamble.Length &&

@@ -10,6 +10,7 @@ namespace SetUp.Tests
     /// <summary>
     /// The library's bridge to the host, as its screens call it, against the native stand-in.
     /// </summary>
+    [Collection("Native host")]
     public class BridgeTests
     {
         [DllImport("FeaturesBridge.dll")]

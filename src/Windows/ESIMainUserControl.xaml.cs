@@ -141,7 +141,7 @@ namespace SetUp.Windows
                 // already holds.
                 if (!string.IsNullOrEmpty(industryName))
                 {
-                    this.DetailScreen.txtBox_IndustryList.Text = industryName;
+                    this.DetailScreen.txtBox_IndustryList.Text = this.DetailScreen.StrNameIndustryList = industryName;
                     this.DetailScreen.txtBox_IndustryList.IsEnabled = false;
                     this.DetailScreen.Txt_Helpme.Visibility = Visibility.Hidden;
                     this.DetailScreen.Astrx_Industry.Visibility = Visibility.Hidden;

@@ -1,6 +1,7 @@
 // The start: plays the host program's part. It makes the WPF Application, sets the stand-in
 // host's state and shows the library screen named on the command line.
 using System;
+using System.Runtime.InteropServices;
 using System.Windows;
 using ROAHelper.Utils;
 
@@ -8,6 +9,10 @@ namespace Host
 {
     static class Program
     {
+        // The host's own company file call (the stand-in's), for a company that is already open.
+        [DllImport("FeaturesBridge.dll")]
+        static extern int CreateCompany(string companyName, string businessInfoXml, int[] deselectedCOA, int len, IntPtr hParent);
+
         [STAThread]
         static int Main(string[] args)
         {
@@ -21,6 +26,16 @@ namespace Host
             {
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
+                    break;
+                case "update-company":
+                    CreateCompany("Bay Books", "<BusinessContact><BusinessName>Bay Books</BusinessName><IndustryListID>Accounting</IndustryListID>"
+                        + "<IndustryName>Accounting or Bookkeeping</IndustryName><TaxTypeForPaaf>S Corporation</TaxTypeForPaaf><Address1>1 Pier St</Address1>"
+                        + "<City>Oakland</City><StateName>CA</StateName><Zip>94607</Zip></BusinessContact>", new int[0], 0, IntPtr.Zero);
+                    window = new SetUp.Windows.ESIMainUserControl(IntPtr.Zero, "true");
+                    break;
+                case "pre-signin":
+                    // Opening a file: the prompt shown, remind-me offered, someone else allowed, 3 days skipped so far.
+                    window = new SetUp.Windows.PreROAWindow(true, true, true, true, "OIIFILEOPEN", "3");
                     break;
                 default:
                     Console.Error.WriteLine("usage: Host SCREEN [--signed-in]");

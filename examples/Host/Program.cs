@@ -22,6 +22,9 @@ namespace Host
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
                     break;
+                case "create-company":
+                    window = new SetUp.Windows.ESIMainUserControl(IntPtr.Zero);
+                    break;
                 default:
                     Console.Error.WriteLine("usage: Host SCREEN [--signed-in]");
                     return 2;

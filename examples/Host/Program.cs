@@ -11,7 +11,7 @@ namespace Host
         [STAThread]
         static int Main(string[] args)
         {
-            var app = new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            var app = new Application();
             string screen = args.Length > 0 ? args[0] : "";
             // The host's sign-in: the stand-in starts signed out; "--signed-in" signs a sample user in.
             if (Array.IndexOf(args, "--signed-in") >= 0)

@@ -57,9 +57,9 @@ namespace SetUp.Utils
                     string[] preferences = value.Split(new char[] { Constants.SEMICOLON }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (string item in preferences)
                     {
-                        string[] kvp = item.Split(new char[] { Constants.COLON });
+                        string[] kvp = item.Split(new char[] { Constants.COLON }, 2);
                         // A duplicate key or an item without a colon throws, which returns false
-                        // and keeps the pairs added so far. Text after a second colon is dropped.
+                        // and keeps the pairs added so far. The value keeps any further colons.
                         prefValues.Add(kvp[0], kvp[1]);
                     }
                     result = true;

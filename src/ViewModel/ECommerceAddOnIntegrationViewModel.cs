@@ -248,7 +248,7 @@ namespace SetUp.ViewModel
         /// <summary>
         /// Activation runs only if DoWork stored a token and set ActionRequired. The window
         /// switches to Integrated only when the response carries both a subscriber id and a
-        /// subscription status; otherwise the window state is left as it was.
+        /// subscription status; otherwise it shows the error panel.
         /// </summary>
         private void PrimaryBackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -270,8 +270,7 @@ namespace SetUp.ViewModel
                             if (!string.IsNullOrEmpty(activationResponse))
                             {
                                 // Malformed JSON or a missing "Profile" object throws and is
-                                // caught below. That sets ErrorCompleted but does not change the
-                                // window state.
+                                // caught below. That sets ErrorCompleted.
                                 JObject jsonActivationResponse = JObject.Parse(activationResponse);
                                 string subscriberId = (string)jsonActivationResponse["Profile"]["SubscriberId"];
                                 if (!string.IsNullOrEmpty(subscriberId))
@@ -300,6 +299,10 @@ namespace SetUp.ViewModel
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
                 TraceMessage.Error("ECommerceAddOnIntegrationViewModel.PrimaryBackgroundWorker_RunWorkerCompleted Exception: " + ex.ToString());
+            }
+            if (ECommerceWindowState != ECommerceIntegrationWindowState.ECommerceIntegrated)
+            {
+                ECommerceWindowState = ECommerceIntegrationWindowState.Error;
             }
         }
 

@@ -150,6 +150,7 @@ namespace SetUp.ViewModel
             _subscriptionFeaturesHelper = SubscriptionHelperSingleton.GetInstance();
             FeaturesList = new ObservableCollection<SubscriptionFeatureBase>();
             Model = new SubscriptionFeaturesModel();
+            Model.PropertyChanged += (sender, e) => OnPropertyChanged(e.PropertyName);
 
             // sorting features by status and featureIndex
             foreach (var subscriptionFeature in VisibleFeaturesInSortedOrder)
@@ -203,7 +204,7 @@ namespace SetUp.ViewModel
                     Model.subscriptionFeatures.Where(feature => !feature.IsHidden)
                         .OrderBy(
                             feature =>
-                                feature.GetCurrentFeatureStatus().Equals(SubscriptionFeatureStatus.Configured))
+                                feature.GetCurrentFeatureStatus().Equals(SetUp.Model.SubscriptionFeatureStatus.Configured))
                         .ThenBy(feature => feature.FeatureIndex);
             }
         }
@@ -250,7 +251,7 @@ namespace SetUp.ViewModel
         {
             get
             {
-                return FeaturesList.Count(x => x.FeatureStatus.Equals(SubscriptionFeatureStatus.Configured));
+                return FeaturesList.Count(x => x.FeatureStatus.Equals(SetUp.Model.SubscriptionFeatureStatus.Configured));
             }
         }
 
@@ -258,7 +259,7 @@ namespace SetUp.ViewModel
         {
             get
             {
-                var activeFeaturesCnt = FeaturesList.Count(x => x.FeatureStatus.Equals(SubscriptionFeatureStatus.Configured));
+                var activeFeaturesCnt = FeaturesList.Count(x => x.FeatureStatus.Equals(SetUp.Model.SubscriptionFeatureStatus.Configured));
                 var totalCount = FeaturesList.Count;
                 return String.Format("{0}/{1}", activeFeaturesCnt, totalCount);
             }
@@ -383,12 +384,12 @@ namespace SetUp.ViewModel
             var requestedFeatureStatus = requestedFeature.FeatureStatus;
             var requestedFeatureAbbreviation = requestedFeature.GetAbbreviation();
 
-            if (requestedFeatureStatus.Equals(SubscriptionFeatureStatus.Configured))
+            if (requestedFeatureStatus.Equals(SetUp.Model.SubscriptionFeatureStatus.Configured))
             {
                 HandleGo(requestedFeatureAbbreviation);
                 return;
             }
-            if (requestedFeatureStatus.Equals(SubscriptionFeatureStatus.NotConfigured))
+            if (requestedFeatureStatus.Equals(SetUp.Model.SubscriptionFeatureStatus.NotConfigured))
             {
                 HandleStart(requestedFeatureAbbreviation);
             }

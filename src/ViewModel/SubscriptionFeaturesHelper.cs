@@ -1,3 +1,4 @@
+using LeftNavigationPane.MyApplications.Model;
 using LeftNavigationPane.MyApplications.ViewModel;
 using ManagedCommon.Model;
 using SetUp.Resources;
@@ -112,7 +113,7 @@ namespace SetUp.ViewModel
 
         public LoginState GetLoginState()
         {
-            return LoginState.Current;
+            return LoginStateFactory.GetStateManager().GetLoginState();
         }
 
         public void ShowMessage(string message)

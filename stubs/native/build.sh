@@ -6,8 +6,8 @@ out="${1:?usage: build.sh OUTDIR}"
 here="$(cd "$(dirname "$0")" && pwd)"
 mkdir -p "$out"
 gcc -shared -fPIC -O2 -Wall -fvisibility=hidden -o "$out/FeaturesBridge.dll" "$here/host.c" -ldl -lpthread
-# Links, not copies: the loader then sees one file and the three names share one host state.
-for name in FeaturesBridge.DLL RealmMgmt.DLL; do
+# Links, not copies: the loader then sees one file and the names share one host state.
+for name in FeaturesBridge.DLL RealmMgmt.DLL wininet.dll; do
 	ln -f "$out/FeaturesBridge.dll" "$out/$name" 2>/dev/null || cp "$out/FeaturesBridge.dll" "$out/$name"
 done
 cp "$here/host.ini" "$out/host.ini"

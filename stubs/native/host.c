@@ -338,6 +338,8 @@ EXPORT void OpenURLinQBBrowser(const char *url) { last("browser", url); }
 EXPORT void OpenURLinWPFBrowser(const char *url) { last("browser", url); }
 EXPORT void HideLoginIconOnSuccessfulSignin(void) { last("loginIcon", "hidden"); }
 EXPORT void *GetQBMainWindow(void) { return NULL; /* the stand-in has no window */ }
+/* wininet.dll's connection check, for machines without it: [Host] Online (4-byte BOOL). */
+EXPORT int InternetGetConnectedState(int *flags, int reserved) { (void)reserved; if (flags) *flags = 0; return flag("Online"); }
 
 /* ---- tracking ---- */
 EXPORT void TrackFormObjEvent(uint64_t code) { char n[32]; snprintf(n, sizeof n, "%llu", (unsigned long long)code); track("FormObjEvent", n); }

@@ -19,6 +19,13 @@ namespace Host
             Window window;
             switch (screen)
             {
+                case "crm":
+                    // The dashboard card's command: the manager shows its own dialog (signed out: the host's sign-in).
+                    new SetUp.ViewModel.CRMAddOnIntegrationManager().execCRM("ESDashboard");
+                    return 0;
+                case "ecommerce":
+                    SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
+                    return 0;
                 default:
                     Console.Error.WriteLine("usage: Host SCREEN [--signed-in]");
                     return 2;

@@ -24,7 +24,7 @@ namespace SetUp.Tests
     /// The CRM connector and the e-commerce add-on, against the host stand-ins and add-on services
     /// played by a server on 127.0.0.1 that the config points at.
     /// </summary>
-    [Collection("host")]
+    [Collection("Host")]
     public class CrmEcomTests : IDisposable
     {
         [DllImport("FeaturesBridge.dll")]
@@ -54,6 +54,7 @@ namespace SetUp.Tests
             {
                 HostSet(name, "");
             }
+            HostSet("Online", "1");
             m_files.ForEach(File.Delete);
         }
 

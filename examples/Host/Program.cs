@@ -26,6 +26,9 @@ namespace Host
                 case "ecommerce":
                     SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
                     return 0;
+                case "import-leads":
+                    window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
+                    break;
                 default:
                     Console.Error.WriteLine("usage: Host SCREEN [--signed-in]");
                     return 2;

@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows;
 using PAuthHelper.Model;
 using PAuthHelper.Utils;
 using ROAHelper.Utils;
@@ -124,11 +123,23 @@ namespace SetUp.Tests
             Directory.Delete(folder, true);
         }
 
+        /// <summary>
+        /// A visibility the view model raises, by name, as "Visible"/"Hidden"/"Collapsed": read as
+        /// its number, since WPF's PresentationCore neither is referenced nor loads here.
+        /// </summary>
+        private static string Shown(object vm, string property)
+        {
+            var target = System.Linq.Expressions.Expression.Parameter(typeof(object));
+            var read = System.Linq.Expressions.Expression.Lambda<Func<object, int>>(System.Linq.Expressions.Expression.Convert(
+                System.Linq.Expressions.Expression.Property(System.Linq.Expressions.Expression.Convert(target, vm.GetType()), property), typeof(int)), target).Compile();
+            return new[] { "Visible", "Hidden", "Collapsed" }[read(vm)];
+        }
+
         [Fact]
         public void CrmWindowShowsExactlyOnePanelPerState()
         {
             var vm = CRMAddOnIntegrationViewModel.Instance;
-            Func<Visibility>[] panels = { () => vm.NotOptedVisibility, () => vm.OptedVisibility, () => vm.MultipleIntegrationVisibility, () => vm.ErrorGridVisibility, () => vm.SpinnerVisibility, () => vm.NoInternetVisibility };
+            string[] panels = { "NotOptedVisibility", "OptedVisibility", "MultipleIntegrationVisibility", "ErrorGridVisibility", "SpinnerVisibility", "NoInternetVisibility" };
             var expected = new Dictionary<CRMIntegrationWindowState, int>
             {
                 { CRMIntegrationWindowState.CRMNotOpted, 0 }, { CRMIntegrationWindowState.CRMOpted, 1 }, { CRMIntegrationWindowState.CRMPendingIntegration, 1 },
@@ -138,8 +149,8 @@ namespace SetUp.Tests
             foreach (var pair in expected)
             {
                 vm.CRMWindowState = pair.Key;
-                Assert.Equal(new[] { pair.Value }, Enumerable.Range(0, panels.Length).Where(i => panels[i]() == Visibility.Visible));
-                Assert.Equal(pair.Key == CRMIntegrationWindowState.CRMOpted, vm.AcceptEulaVisibility == Visibility.Visible);
+                Assert.Equal(new[] { pair.Value }, Enumerable.Range(0, panels.Length).Where(i => Shown(vm, panels[i]) == "Visible"));
+                Assert.Equal(pair.Key == CRMIntegrationWindowState.CRMOpted, Shown(vm, "AcceptEulaVisibility") == "Visible");
             }
         }
 
@@ -160,7 +171,7 @@ namespace SetUp.Tests
             vm.PropertyChanged += record;
             vm.CRMWindowState = CRMIntegrationWindowState.CRMOpted;
             seen.Clear();
-            Task.Run(() => vm.OnEulaAccept(null, null)).Wait(TimeSpan.FromSeconds(20));
+            Task.Run(() => typeof(CRMAddOnIntegrationViewModel).GetMethod("OnEulaAccept").Invoke(vm, new object[] { null, null })).Wait(TimeSpan.FromSeconds(20));
             vm.PropertyChanged -= record;
 
             Assert.Equal(new[] { "False", "Processing", "Error", "True" }, seen);
@@ -175,13 +186,13 @@ namespace SetUp.Tests
                 string path = ctx.Request.Url.AbsolutePath;
                 if (path.EndsWith("slow"))
                 {
-                    await Task.Delay(1500);
+                    await Task.Delay(4000);
                 }
                 ctx.Response.StatusCode = path.EndsWith("missing") ? 404 : path.EndsWith("created") ? 201 : 200;
                 return path.EndsWith("missing") ? "{\"error\":\"no asset\"}" : "{\"auth\":\"" + ctx.Request.Headers["Authorization"] + "\"}";
             }))
             {
-                Config("[CRM]\nCRM_EBPI_URL=" + server.Url + "\nTimeOut=700\n");
+                Config("[CRM]\nCRM_EBPI_URL=" + server.Url + "\nTimeOut=1500\n");
                 var config = new ServiceConfigHelper();
                 string url = config.getEBPiURL();
                 int timeout = config.getTimeoutInMilliseconds();
@@ -263,8 +274,8 @@ namespace SetUp.Tests
                     vm.WebgilityAuthorizationState = state;
                     CompleteAuthorization(vm);
                     Assert.Equal(ECommerceIntegrationWindowState.Error, vm.ECommerceWindowState);
-                    Assert.Equal(Visibility.Visible, vm.ErrorGridVisbility);
-                    Assert.Equal(Visibility.Hidden, vm.ECommerceIntegrationPendingViewVisibility);
+                    Assert.Equal("Visible", Shown(vm, "ErrorGridVisbility"));
+                    Assert.Equal("Hidden", Shown(vm, "ECommerceIntegrationPendingViewVisibility"));
                 }
                 Assert.Null(Utility.getValueByKeyFromStorageEcom(Utility.CF_PREF_KEY_ECOM_SUBSCRIBER_ID));
             }
@@ -338,12 +349,12 @@ namespace SetUp.Tests
             var card = new ECommerceAddOnSubscriptionFeature();
             Assert.False(card.IsHidden);
             HostSet("Application.IsECommerceConnected", "1");
-            Assert.Equal(SubscriptionFeatureStatus.Configured, card.GetCurrentFeatureStatus());
+            Assert.Equal(SetUp.Model.SubscriptionFeatureStatus.Configured, card.GetCurrentFeatureStatus());
             Assert.False(card.ShouldShowButton);
 
             HostSet("Application.Locale", "CA");
             Assert.True(card.IsHidden);
-            Assert.Equal(SubscriptionFeatureStatus.NotConfigured, card.GetCurrentFeatureStatus());
+            Assert.Equal(SetUp.Model.SubscriptionFeatureStatus.NotConfigured, card.GetCurrentFeatureStatus());
             HostSet("Application.Locale", "US");
             HostSet("Application.MajorVersion", "31");
             Assert.True(card.IsHidden);

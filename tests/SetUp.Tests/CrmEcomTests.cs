@@ -162,12 +162,7 @@ namespace SetUp.Tests
             var vm = CRMAddOnIntegrationViewModel.Instance;
             var seen = new List<string>();
             System.ComponentModel.PropertyChangedEventHandler record = (s, e) =>
-            {
-                if (e.PropertyName == "IsBackgroundWorkComplete" || e.PropertyName == "CRMWindowState")
-                {
-                    seen.Add(e.PropertyName == "CRMWindowState" ? vm.CRMWindowState.ToString() : vm.IsBackgroundWorkComplete.ToString());
-                }
-            };
+                seen.AddRange(e.PropertyName == "CRMWindowState" ? new[] { vm.CRMWindowState.ToString() } : e.PropertyName == "IsBackgroundWorkComplete" ? new[] { vm.IsBackgroundWorkComplete.ToString() } : new string[0]);
             vm.PropertyChanged += record;
             vm.CRMWindowState = CRMIntegrationWindowState.CRMOpted;
             seen.Clear();
@@ -194,19 +189,17 @@ namespace SetUp.Tests
             {
                 Config("[CRM]\nCRM_EBPI_URL=" + server.Url + "\nTimeOut=1500\n");
                 var config = new ServiceConfigHelper();
-                string url = config.getEBPiURL();
-                int timeout = config.getTimeoutInMilliseconds();
                 string response;
+                Func<string, HttpStatusCode> get = path => CRMNetworkCommands.SendRequest(config.getEBPiURL() + path, null, "GET", "application/json", config.getTimeoutInMilliseconds(), out response, true, "");
 
-                Assert.Throws<InvalidOperationException>(() => CRMNetworkCommands.SendRequest(url + "ok", null, "GET", "application/json", timeout, out response, true, ""));
-
+                Assert.Throws<InvalidOperationException>(() => get("ok"));
                 SignIn();
-                Assert.Equal(HttpStatusCode.OK, CRMNetworkCommands.SendRequest(url + "ok", null, "GET", "application/json", timeout, out response, true, ""));
-                Assert.Equal("{\"auth\":\"" + "Bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ius:auth-1")) + "\"}", response);
-                Assert.Equal(HttpStatusCode.OK, CRMNetworkCommands.SendRequest(url + "created", null, "GET", "application/json", timeout, out response, true, ""));
-                Assert.Equal(HttpStatusCode.NotFound, CRMNetworkCommands.SendRequest(url + "missing", null, "GET", "application/json", timeout, out response, true, ""));
+                Assert.Equal(HttpStatusCode.OK, get("ok"));
+                Assert.Equal("{\"auth\":\"Bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ius:auth-1")) + "\"}", response);
+                Assert.Equal(HttpStatusCode.OK, get("created"));
+                Assert.Equal(HttpStatusCode.NotFound, get("missing"));
                 Assert.Equal("{\"error\":\"no asset\"}", response);
-                Assert.Equal(HttpStatusCode.RequestTimeout, CRMNetworkCommands.SendRequest(url + "slow", null, "GET", "application/json", timeout, out response, true, ""));
+                Assert.Equal(HttpStatusCode.RequestTimeout, get("slow"));
                 Assert.Equal("", response);
             }
             string refused;

@@ -189,7 +189,7 @@ namespace SetUp.Tests
             {
                 Config("[CRM]\nCRM_EBPI_URL=" + server.Url + "\nTimeOut=1500\n");
                 var config = new ServiceConfigHelper();
-                string response;
+                string response = null;
                 Func<string, HttpStatusCode> get = path => CRMNetworkCommands.SendRequest(config.getEBPiURL() + path, null, "GET", "application/json", config.getTimeoutInMilliseconds(), out response, true, "");
 
                 Assert.Throws<InvalidOperationException>(() => get("ok"));

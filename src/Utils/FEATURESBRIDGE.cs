@@ -293,6 +293,16 @@ namespace SetUp.Utils
         public static extern void TrackESDScreenEventsMsg(string message);
 
         [DllImport("FeaturesBridge.dll")]
+        public static extern string GetAceVariableValue(string aceVariable);
+
+        [DllImport("FeaturesBridge.dll")]
+        [return: MarshalAs(UnmanagedType.I1)]
+        public static extern bool EvaluateAceExpression(string expression);
+
+        [DllImport("FeaturesBridge.dll")]
+        public static extern void ShowBubbleUnderHelpMenu();
+
+        [DllImport("FeaturesBridge.dll")]
         public static extern void TrackOAuth2Info(string message);
     }
 }

@@ -441,6 +441,17 @@ EXPORT void GetQBInfoPrivateProfileString(const char *section, const char *key, 
 
 EXPORT void DeleteString(char *s) { free(s); }
 
+/* ---- ace variables and expressions ([AceVariables]); an expression here is one variable's name ---- */
+EXPORT char *GetAceVariableValue(const char *name) { return setting_in("AceVariables", name ? name : ""); }
+EXPORT bool EvaluateAceExpression(const char *expr)
+{
+	char *v = setting_in("AceVariables", expr ? expr : "");
+	bool r = !strcmp(v, "1") || !strcasecmp(v, "true");
+	free(v);
+	return r;
+}
+EXPORT void ShowBubbleUnderHelpMenu(void) { last("bubble", "HelpMenu"); }
+
 /* ---- ini files of the host's data folder ---- */
 EXPORT char *GetQBDataFolder(void)
 {

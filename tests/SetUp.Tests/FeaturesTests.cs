@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using SetUp.Model;
 using SetUp.ViewModel;
 using Xunit;
+using SubscriptionFeatureStatus = SetUp.Model.SubscriptionFeatureStatus;
 
 namespace SetUp.Tests
 {

@@ -26,6 +26,22 @@ namespace Host
                 case "ecommerce":
                     SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
                     return 0;
+                case "features":
+                    // The host puts the dashboard in a child of its own window and hands it that child.
+                    window = new Window { Title = "Apps and Services", Width = 820, Height = 640 };
+                    window.SourceInitialized += (s, e) =>
+                    {
+                        var dashboard = new SetUp.Windows.SubscriptionFeaturesSetup();
+                        var child = new System.Windows.Interop.HwndSource(new System.Windows.Interop.HwndSourceParameters("features")
+                        {
+                            ParentWindow = new System.Windows.Interop.WindowInteropHelper(window).Handle,
+                            WindowStyle = 0x50000000, // WS_CHILD | WS_VISIBLE
+                            Width = 800,
+                            Height = 600
+                        }) { RootVisual = dashboard };
+                        dashboard.HostWindowPtr = child.Handle;
+                    };
+                    break;
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
                     break;

@@ -574,11 +574,11 @@ namespace SetUp.Model
         private void DispatcherTimerDashBoardTick(object sender, EventArgs e)
         {
             // Walks backwards so that RemoveAt does not shift entries not yet visited. An entry
-            // stays queued until FeatureStatusNeedsToUpdate reports a change.
+            // stays queued until the host no longer reports it NotConfigured.
             for (int index = _featuresTobeUpdatedByTimer.Count - 1; index >= 0; index--)
             {
                 var feature = subscriptionFeatures.FirstOrDefault(x => x.GetAbbreviation().Equals(_featuresTobeUpdatedByTimer[index]));
-                if (feature != null && feature.FeatureStatusNeedsToUpdate())
+                if (feature != null && feature.GetCurrentFeatureStatus() != SubscriptionFeatureStatus.NotConfigured)
                 {
                     SetFeatureStatus(feature.GetAbbreviation(), feature.GetCurrentFeatureStatus());
                     //Analytics

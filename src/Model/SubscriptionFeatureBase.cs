@@ -30,14 +30,15 @@ namespace SetUp.Model
                 return _featureStatus;
             }
             // Subclasses that override only the getter never read the stored value. For them the
-            // setter's effect is the notifications, which make bindings re-read the status and the
-            // icon.
+            // setter's effect is the notifications, which make bindings re-read the status, the
+            // icon and the button text.
             set
             {
                 this._featureStatus = value;
                 this.OnPropertyChanged(nameof(FeatureStatus));
                 this.OnPropertyChanged(nameof(IconImageKey));
                 this.OnPropertyChanged(nameof(IconImageSource));
+                this.OnPropertyChanged(nameof(ConfigureButtonText));
             }
         }
 

@@ -160,6 +160,12 @@ namespace SetUp.Tests
             Assert.Equal(SubscriptionFeatureStatus.NotConfigured, dataProtect.GetCurrentFeatureStatus());
             HostSet("DataProtect.IsSetUp", "1");
             Assert.Equal(SubscriptionFeatureStatus.Configured, dataProtect.GetCurrentFeatureStatus());
+            // The model hands the new status to the card, whose icon and button text then refresh.
+            var changed = new System.Collections.Generic.List<string>();
+            dataProtect.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            dataProtect.FeatureStatus = dataProtect.GetCurrentFeatureStatus();
+            Assert.Equal(new[] { "FeatureStatus", "IconImageKey", "IconImageSource", "ConfigureButtonText" }, changed);
+            Assert.Equal("Open", dataProtect.ConfigureButtonText);
 
             // The connectors cache their state: the poll sees a change once, then the card shows it.
             var crm = new CRMAddOnSubscriptionFeature();

@@ -26,6 +26,12 @@ namespace Host
                 case "ecommerce":
                     SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
                     return 0;
+                case "features":
+                    // The host shows the dashboard in its own window and hands it that window's handle.
+                    var dashboard = new SetUp.Windows.SubscriptionFeaturesSetup();
+                    window = new Window { Title = "Apps and Services", Content = dashboard, SizeToContent = SizeToContent.WidthAndHeight };
+                    window.SourceInitialized += (s, e) => dashboard.HostWindowPtr = new System.Windows.Interop.WindowInteropHelper(window).Handle;
+                    break;
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
                     break;

@@ -16,7 +16,7 @@ namespace Host
         [STAThread]
         static int Main(string[] args)
         {
-            var app = new Application { ShutdownMode = ShutdownMode.OnExplicitShutdown };
+            var app = new Application();
             string screen = args.Length > 0 ? args[0] : "";
             // The host's sign-in: the stand-in starts signed out; "--signed-in" signs a sample user in.
             if (Array.IndexOf(args, "--signed-in") >= 0)
@@ -24,8 +24,24 @@ namespace Host
             Window window;
             switch (screen)
             {
+                case "crm":
+                    // The dashboard card's command: the manager shows its own dialog (signed out: the host's sign-in).
+                    new SetUp.ViewModel.CRMAddOnIntegrationManager().execCRM("ESDashboard");
+                    return 0;
+                case "ecommerce":
+                    SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
+                    return 0;
+                case "features":
+                    // The host shows the dashboard in its own window and hands it that window's handle.
+                    var dashboard = new SetUp.Windows.SubscriptionFeaturesSetup();
+                    window = new Window { Title = "Apps and Services", Content = dashboard, SizeToContent = SizeToContent.WidthAndHeight };
+                    window.SourceInitialized += (s, e) => dashboard.HostWindowPtr = new System.Windows.Interop.WindowInteropHelper(window).Handle;
+                    break;
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
+                    break;
+                case "create-company":
+                    window = new SetUp.Windows.ESIMainUserControl(IntPtr.Zero);
                     break;
                 case "update-company":
                     CreateCompany("Bay Books", "<BusinessContact><BusinessName>Bay Books</BusinessName><IndustryListID>Accounting</IndustryListID>"

@@ -338,6 +338,8 @@ EXPORT void OpenURLinQBBrowser(const char *url) { last("browser", url); }
 EXPORT void OpenURLinWPFBrowser(const char *url) { last("browser", url); }
 EXPORT void HideLoginIconOnSuccessfulSignin(void) { last("loginIcon", "hidden"); }
 EXPORT void *GetQBMainWindow(void) { return NULL; /* the stand-in has no window */ }
+/* wininet.dll's connection check, for machines without it: [Host] Online (4-byte BOOL). */
+EXPORT int InternetGetConnectedState(int *flags, int reserved) { (void)reserved; if (flags) *flags = 0; return flag("Online"); }
 
 /* ---- tracking ---- */
 EXPORT void TrackFormObjEvent(uint64_t code) { char n[32]; snprintf(n, sizeof n, "%llu", (unsigned long long)code); track("FormObjEvent", n); }
@@ -448,6 +450,17 @@ EXPORT void GetQBInfoPrivateProfileString(const char *section, const char *key, 
 }
 
 EXPORT void DeleteString(char *s) { free(s); }
+
+/* ---- ace variables and expressions ([AceVariables]); an expression here is one variable's name ---- */
+EXPORT char *GetAceVariableValue(const char *name) { return setting_in("AceVariables", name ? name : ""); }
+EXPORT bool EvaluateAceExpression(const char *expr)
+{
+	char *v = setting_in("AceVariables", expr ? expr : "");
+	bool r = !strcmp(v, "1") || !strcasecmp(v, "true");
+	free(v);
+	return r;
+}
+EXPORT void ShowBubbleUnderHelpMenu(void) { last("bubble", "HelpMenu"); }
 
 /* ---- ini files of the host's data folder ---- */
 EXPORT char *GetQBDataFolder(void)

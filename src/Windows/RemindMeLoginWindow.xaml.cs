@@ -8,7 +8,7 @@ using SetUp.Utils;
 namespace SetUp.Windows
 {
     /// <summary>
-    /// The administrator's choice after the pre-sign-in prompt: sign in to the Intuit account now,
+    /// The administrator's choice after the pre-sign-in prompt: sign in to the account now,
     /// or be reminded later while the company file still has skip days left.
     /// </summary>
     public partial class RemindMeLoginWindow : Window
@@ -69,14 +69,14 @@ namespace SetUp.Windows
 
             if (canRemind)
             {
-                tMessage.Text = "Sign in now to connect this company file to your Intuit account.";
+                tMessage.Text = "Sign in now to connect this company file to your account.";
                 if (limitedForAdmin)
                     tMessage.Text += string.Format("\n\nYou can skip signing in for {0} more days.", m_remainingSkipDays);
                 btnRemindMeLater.Visibility = Visibility.Visible;
             }
             else
             {
-                tMessage.Text = "Sign in to your Intuit account now to continue accessing your company file.";
+                tMessage.Text = "Sign in to your account now to continue accessing your company file.";
                 btnRemindMeLater.Visibility = Visibility.Collapsed;
             }
             realmManagmentUtils.LogMessage(realmManagmentUtils.CURRENT_TRACKING_WINDOW + ":RemindMe window shown, remaining skip days " + m_remainingSkipDays + ", remind me later " + (canRemind ? "offered" : "hidden"));

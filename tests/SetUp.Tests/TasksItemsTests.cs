@@ -14,29 +14,16 @@ using Xunit;
 namespace SetUp.Tests
 {
     /// <summary>
-    /// The add items and add bank accounts tasks: duplicates, the lists the screens send to the
-    /// host, the account rules and the checks reminder.
+    /// The add items and add bank accounts tasks in the shared view model: item duplicates and the
+    /// account rules.
     /// </summary>
     [Collection("SetUpTasksWPFViewModel")]
     public class TasksItemsTests
     {
-        [DllImport("FeaturesBridge.dll")]
-        private static extern string HostGet(string key);
-
         private static SetUpTasksWPFViewModel FreshViewModel()
         {
             SetUpTasksWPFViewModel.Cleanup();
             return SetUpTasksWPFViewModel.Instance;
-        }
-
-        // Serialized and cut at the root element as FixItemsScreen.saveQBItems and AddAccounts.SaveToQB do.
-        private static string ScreenXml<T>(T list, string root)
-        {
-            MemoryStream memStream = new MemoryStream();
-            XmlTextWriter xtw = new XmlTextWriter(memStream, Encoding.UTF8);
-            new XmlSerializer(typeof(T)).Serialize(xtw, list);
-            string xml = new UTF8Encoding().GetString(((MemoryStream)xtw.BaseStream).ToArray());
-            return xml.Substring(xml.IndexOf("<" + root));
         }
 
         private static Item NewItem(string name)
@@ -62,52 +49,11 @@ namespace SetUp.Tests
         }
 
         [Fact]
-        public void ItemsAsTheScreenBuildsThemAreAcceptedByTheHost()
-        {
-            var vm = FreshViewModel();
-            vm.Items.Add(new Item { ItemName = "Bolt", Price = 12.5m, OnHand = 40 });
-            vm.Items.Add(NewItem("Washer"));
-            string xml = ScreenXml(new ItemList { AllItems = vm.Items.ToArray() }, "Items");
-
-            Assert.True(new ProxyToQB().SaveQBItems(xml, (int)SetUpItems.ChosenRadioButton.INVBTN));
-            string sent = HostGet("import:items");
-            Assert.Contains("<Item ItemName=\"Bolt\" ItemPrice=\"12.5\" ItemOnHand=\"40\" />", sent);
-            Assert.Contains("<Item ItemName=\"Washer\" />", sent);
-            Assert.Equal("3", HostGet("import:itemsType"));
-
-            Assert.False(new ProxyToQB().SaveQBItems("<Item ItemName=\"Bolt\" />", 1));
-        }
-
-        // AccntName's setter reaches the grid (WPF) and cannot run here: the row is named directly.
-        private static Account Named(string name)
-        {
-            var account = new Account();
-            typeof(Account).GetField("_accntname", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(account, name);
-            return account;
-        }
-
-        [Fact]
-        public void AccountsAsTheScreenBuildsThemAreAcceptedByTheHost()
-        {
-            var vm = FreshViewModel();
-            Account checking = Named("Checking");
-            checking.AccntNumber = " 0042 ";
-            checking.OpenBalDate = new DateTime(2014, 3, 5);
-            vm.Accounts.Add(checking);
-            string xml = ScreenXml(new AccountList { AllAccounts = vm.Accounts.ToArray() }, "QBAccountsAdd");
-
-            Assert.True(new ProxyToQB().SaveQBAccounts(xml));
-            Assert.Contains("<QBAccount AccountName=\"Checking\" AccountNo=\"0042\" AccountOpenDay=\"5\" AccountOpenMon=\"3\" AccountOpenYear=\"2014\">",
-                HostGet("import:accounts"));
-            Assert.False(new ProxyToQB().SaveQBAccounts("<QBAccount />"));
-        }
-
-        [Fact]
         public void AccountNamesMustBeNewToTheCompanyFileAndTheGrid()
         {
             var vm = FreshViewModel();
             vm.accntNameXML = "<QBAccounts><QBAccountName>Checking</QBAccountName><QBAccountName>Savings</QBAccountName></QBAccounts>";
-            vm.Accounts.Add(Named("Payroll"));
+            vm.Accounts.Add(TasksItemsHostTests.Named("Payroll"));
 
             Assert.False(Utility.IsValidAccntName("savings"));
             Assert.False(Utility.IsValidAccntName("PAYROLL"));
@@ -129,6 +75,63 @@ namespace SetUp.Tests
 
             account.OpenBal = null;
             Assert.Equal("", account.OpeningBalanceStr);
+        }
+    }
+
+    /// <summary>
+    /// What the items and bank accounts tasks send to the host, read back from the native stand-in.
+    /// </summary>
+    [Collection("Native host")]
+    public class TasksItemsHostTests
+    {
+        [DllImport("FeaturesBridge.dll")]
+        private static extern string HostGet(string key);
+
+        // Serialized and cut at the root element as FixItemsScreen.saveQBItems and AddAccounts.SaveToQB do.
+        private static string ScreenXml<T>(T list, string root)
+        {
+            MemoryStream memStream = new MemoryStream();
+            XmlTextWriter xtw = new XmlTextWriter(memStream, Encoding.UTF8);
+            new XmlSerializer(typeof(T)).Serialize(xtw, list);
+            string xml = new UTF8Encoding().GetString(((MemoryStream)xtw.BaseStream).ToArray());
+            return xml.Substring(xml.IndexOf("<" + root));
+        }
+
+        // AccntName's setter reaches the grid (WPF) and cannot run here: the row is named directly.
+        internal static Account Named(string name)
+        {
+            var account = new Account();
+            typeof(Account).GetField("_accntname", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(account, name);
+            return account;
+        }
+
+        [Fact]
+        public void ItemsAsTheScreenBuildsThemAreAcceptedByTheHost()
+        {
+            var items = new[] { new Item { ItemName = "Bolt", Price = 12.5m, OnHand = 40 }, new Item { ItemName = "Washer" } };
+            string xml = ScreenXml(new ItemList { AllItems = items }, "Items");
+
+            Assert.True(new ProxyToQB().SaveQBItems(xml, (int)SetUpItems.ChosenRadioButton.INVBTN));
+            string sent = HostGet("import:items");
+            Assert.Contains("<Item ItemName=\"Bolt\" ItemPrice=\"12.5\" ItemOnHand=\"40\" />", sent);
+            Assert.Contains("<Item ItemName=\"Washer\" />", sent);
+            Assert.Equal("3", HostGet("import:itemsType"));
+
+            Assert.False(new ProxyToQB().SaveQBItems("<Item ItemName=\"Bolt\" />", 1));
+        }
+
+        [Fact]
+        public void AccountsAsTheScreenBuildsThemAreAcceptedByTheHost()
+        {
+            Account checking = Named("Checking");
+            checking.AccntNumber = " 0042 ";
+            checking.OpenBalDate = new DateTime(2014, 3, 5);
+            string xml = ScreenXml(new AccountList { AllAccounts = new[] { checking } }, "QBAccountsAdd");
+
+            Assert.True(new ProxyToQB().SaveQBAccounts(xml));
+            Assert.Contains("<QBAccount AccountName=\"Checking\" AccountNo=\"0042\" AccountOpenDay=\"5\" AccountOpenMon=\"3\" AccountOpenYear=\"2014\">",
+                HostGet("import:accounts"));
+            Assert.False(new ProxyToQB().SaveQBAccounts("<QBAccount />"));
         }
 
         [Fact]

@@ -1,8 +1,12 @@
 // The start: plays the host program's part. It makes the WPF Application, sets the stand-in
 // host's state and shows the library screen named on the command line.
 using System;
+using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
+using System.Xml.Linq;
 using ROAHelper.Utils;
+using SetUp.ViewModel;
 
 namespace Host
 {
@@ -25,12 +29,33 @@ namespace Host
                 case "create-company":
                     window = new SetUp.Windows.ESIMainUserControl(IntPtr.Zero);
                     break;
+                case "setup-tasks":
+                    SetUpTasksWPFViewModel.Instance.SetupTasksLoadDataExecuted += (s, e) => LoadItemsAndAccounts();
+                    window = new SetUp.Windows.SetupWindow();
+                    break;
                 default:
                     Console.Error.WriteLine("usage: Host SCREEN [--signed-in]");
                     return 2;
             }
             app.Run(window);
             return 0;
+        }
+
+        [DllImport("FeaturesBridge.dll")]
+        static extern string HostGet(string key);
+
+        // The host answers the set-up tasks' load with the items and bank accounts already in the
+        // company file: here those the stand-in host last imported.
+        static void LoadItemsAndAccounts()
+        {
+            var tasks = SetUpTasksWPFViewModel.Instance;
+            var items = XElement.Parse(HostGet("import:items") ?? "<Items/>").Elements("Item").Select(i => (string)i.Attribute("ItemName")).ToList();
+            tasks.qbItemsXML = new XElement("QBItems", items.Select(n => new XElement("QBItemName", new XElement("Name", n)))).ToString();
+            string type = HostGet("import:itemsType");
+            tasks.setItems(type == "1" ? items.Count : 0, type == "2" ? items.Count : 0, type == "3" ? items.Count : 0);
+            var accounts = XElement.Parse(HostGet("import:accounts") ?? "<QBAccountsAdd/>").Elements("QBAccount").Select(a => (string)a.Attribute("AccountName")).ToList();
+            tasks.accntNameXML = new XElement("QBAccounts", accounts.Select(n => new XElement("QBAccountName", new XElement("Name", n)))).ToString();
+            tasks.BankAccounts = accounts.Count;
         }
     }
 }

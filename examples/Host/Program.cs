@@ -23,6 +23,19 @@ namespace Host
             Window window;
             switch (screen)
             {
+                case "crm":
+                    // The dashboard card's command: the manager shows its own dialog (signed out: the host's sign-in).
+                    new SetUp.ViewModel.CRMAddOnIntegrationManager().execCRM("ESDashboard");
+                    return 0;
+                case "ecommerce":
+                    SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
+                    return 0;
+                case "features":
+                    // The host shows the dashboard in its own window and hands it that window's handle.
+                    var dashboard = new SetUp.Windows.SubscriptionFeaturesSetup();
+                    window = new Window { Title = "Apps and Services", Content = dashboard, SizeToContent = SizeToContent.WidthAndHeight };
+                    window.SourceInitialized += (s, e) => dashboard.HostWindowPtr = new System.Windows.Interop.WindowInteropHelper(window).Handle;
+                    break;
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();
                     break;

@@ -1,27 +1,22 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using SetUp.Utils;
-using SetUp.ViewModel;
 using SetUp.Windows;
 using Xunit;
 
 namespace SetUp.Tests
 {
     /// <summary>
-    /// The company set-up interview (issue 8): the record its create step sends to the host, and
-    /// the host's addendum files its screens read. The screens themselves are controls.
+    /// The company set-up interview (issue 8): the record its create step sends to the host (the
+    /// addendum text its screens read is BridgeTests'). The screens themselves are controls.
     /// </summary>
     [Collection("Native host")]
     public class InterviewTests
     {
-        [DllImport("FeaturesBridge.dll")]
-        private static extern void HostSet(string name, string value);
-
         [DllImport("FeaturesBridge.dll")]
         private static extern string HostGet(string key);
 
@@ -56,53 +51,6 @@ namespace SetUp.Tests
             Assert.Equal("94607", proxy.GetZip());
             Assert.Equal("(510) 555-0100", proxy.GetPhoneNumber());
             Assert.Equal("2", HostGet("company:deselectedAccounts"));
-        }
-
-        /// <summary>
-        /// The host's two addendum files reach QuickSetupViewModel through GetADRContent, in the
-        /// shape the details screen, the industry list and BusinessInformation read: each Industry
-        /// holds one ChartOfAccounts whose Name is a StarterFile of Accounts and SubAccounts.
-        /// </summary>
-        [Fact]
-        public void TheHostsAddendumFilesGiveEveryIndustryAChartOfAccounts()
-        {
-            HostSet("Interview", "adr/Interview.xml");
-            HostSet("StarterFiles", "adr/StarterFiles.xml");
-            ProxyToQB proxy = new ProxyToQB();
-            Assert.True(proxy.GetADRContent("Interview"));
-            XmlDocument interview = new XmlDocument();
-            interview.LoadXml(QuickSetupViewModel.Instance.ADRContent);
-            Assert.True(proxy.GetADRContent("StarterFiles"));
-            XmlDocument starterFiles = new XmlDocument();
-            starterFiles.LoadXml(QuickSetupViewModel.Instance.ADRContent);
-
-            XmlNodeList industries = interview.GetElementsByTagName("Industry");
-            Assert.NotEmpty(industries);
-            foreach (XmlNode industry in industries)
-            {
-                Assert.NotNull(industry.Attributes["IsSubIndustry"]);
-                XmlDocument chart = new XmlDocument();
-                chart.LoadXml(industry.InnerXml);
-                XmlNode chartOfAccounts = chart.SelectSingleNode("ChartOfAccounts");
-                Assert.NotNull(chartOfAccounts.Attributes["Type"]);
-                XmlNode starterFile = starterFiles.SelectSingleNode("//AppDef/StarterFile[@ID='" + chartOfAccounts.Attributes["Name"].Value + "']");
-                Assert.NotNull(starterFile);
-                foreach (XmlNode account in starterFile.ChildNodes)
-                {
-                    foreach (XmlNode node in new[] { account }.Concat(account.ChildNodes.Cast<XmlNode>()))
-                    {
-                        Assert.Equal(node == account ? "Account" : "SubAccount", node.Name);
-                        Assert.True(int.TryParse(node.Attributes["ID"].Value, out int id));
-                        Assert.NotNull(node.Attributes["Name"]);
-                        Assert.NotNull(node.Attributes["Type"]);
-                        Assert.NotNull(node.Attributes["Group"]);
-                    }
-                }
-            }
-            foreach (XmlNode mapping in interview.SelectNodes("//AppDef/FlavorDefaultIndustryList/FlavorIndustryMapping"))
-            {
-                Assert.NotNull(interview.SelectSingleNode("//Industry[@Name='" + mapping.Attributes["Industry"].Value + "']"));
-            }
         }
     }
 }

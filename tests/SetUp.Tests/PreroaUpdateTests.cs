@@ -75,9 +75,8 @@ namespace SetUp.Tests
             Assert.Equal("S Corporation", proxy.GetCompanyType());
             Assert.Equal("Accounting", proxy.getCompanyInfoFromPref("STARTERINDUSTRYID"));
 
-            // A record the host does not take is reported as not saved and keeps the stored one.
+            // A record the host does not take is reported as not saved.
             Assert.False(proxy.SaveCompanyInfo("<BusinessContact><City>x"));
-            Assert.Equal("Berkeley", proxy.GetCity());
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Windows;
+using SetUp.Utils;
 using SetUp.ViewModel;
 
 namespace SetUp.Windows
@@ -13,6 +14,8 @@ namespace SetUp.Windows
         /// The window last created; the import screens open their dialogs over it.
         /// </summary>
         public static SetupWindow Instance { get; private set; }
+
+        private ProxyToQB m_proxyToQB = new ProxyToQB();
 
         public SetupWindow()
         {
@@ -33,16 +36,19 @@ namespace SetUp.Windows
 
         private void contactsTask_Click(object sender, RoutedEventArgs e)
         {
+            m_proxyToQB.TrackFormObjEvent(Constants.TrackingCode.AddPeopleLinkClick);
             setUpContacts.Visibility = Visibility.Visible;
         }
 
         private void itemsTask_Click(object sender, RoutedEventArgs e)
         {
+            m_proxyToQB.TrackFormObjEvent(Constants.TrackingCode.AddItemsLinkClick);
             setUpItems.Visibility = Visibility.Visible;
         }
 
         private void accountsTask_Click(object sender, RoutedEventArgs e)
         {
+            m_proxyToQB.TrackFormObjEvent(Constants.TrackingCode.AddBankAcctsLinkClick);
             setUpAccounts.Visibility = Visibility.Visible;
         }
     }

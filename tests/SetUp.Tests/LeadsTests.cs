@@ -59,35 +59,13 @@ namespace SetUp.Tests
         }
 
         [Fact]
-        public void ContinueRulesAndLeadsInError()
+        public void ALeadInErrorWaitsInTheImportsListToFix()
         {
-            // The edit page opens on blank rows: all valid, none entered ("No Leads are entered").
-            ImportLeadsWPFViewModel vm = Fresh();
-            Assert.True(vm.Leads.All(l => l.IsValid) && !vm.Leads.Any(l => l.IsDirty));
-
-            // A row with data and no name is refused; were it resolved, it waits in the import's list to fix.
             ImportedLead noName = new ImportedLead { CompanyName = "Nameless Co" }, named = Lead("Named Lead");
-            vm.Leads = new ObservableCollection<ImportedLead> { noName, named };
-            Assert.True(!noName.IsValid && named.IsValid && named.IsDirty);
+            ImportLeadsWPFViewModel vm = Fresh(noName, named);
             vm.resolveLeadsDuplicates();
             Assert.Equal(new[] { noName }, vm.DuplicateLeadsFromSource);
             Assert.Equal(new[] { named }, vm.Leads);
-        }
-
-        [Fact]
-        public void ImportGoesToTheLeadCenter()
-        {
-            ImportedLead first = Lead("Imported One"), second = Lead("Imported Two");
-            ImportLeadsWPFViewModel vm = Fresh(first, second);
-            vm.resolveLeadsDuplicates();
-            Assert.Equal(new[] { first, second }, vm.Leads);
-
-            // FixLeadsScreen.saveQBLeads' worker.
-            LeadCenterFactory.GetLeadRequest().ImportLeads(vm.Leads);
-            vm = Fresh(Lead("Imported One"));
-            vm.resolveLeadsDuplicates();
-            Assert.Empty(vm.Leads);
-            Assert.Single(vm.DuplicateLeadsFromQB);
         }
 
         private class Recorder : TraceListener

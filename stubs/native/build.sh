@@ -5,10 +5,17 @@ set -e
 out="${1:?usage: build.sh OUTDIR}"
 here="$(cd "$(dirname "$0")" && pwd)"
 mkdir -p "$out"
-gcc -shared -fPIC -O2 -Wall -fvisibility=hidden -o "$out/FeaturesBridge.dll" "$here/host.c" -ldl -lpthread
-# Links, not copies: the loader then sees one file and the names share one host state.
-for name in FeaturesBridge.DLL RealmMgmt.DLL wininet.dll; do
-	ln -f "$out/FeaturesBridge.dll" "$out/$name" 2>/dev/null || cp "$out/FeaturesBridge.dll" "$out/$name"
-done
+case "$(uname -s)" in
+MINGW*|MSYS*|CYGWIN*)
+	# Windows (MinGW-w64, for the 64-bit example): names are not case-sensitive and wininet is the system's.
+	gcc -shared -O2 -Wall -o "$out/FeaturesBridge.dll" "$here/host.c" -static -lpthread -lole32 -loleaut32
+	cp "$out/FeaturesBridge.dll" "$out/RealmMgmt.DLL" ;;
+*)
+	gcc -shared -fPIC -O2 -Wall -fvisibility=hidden -o "$out/FeaturesBridge.dll" "$here/host.c" -ldl -lpthread
+	# Links, not copies: the loader then sees one file and the names share one host state.
+	for name in FeaturesBridge.DLL RealmMgmt.DLL wininet.dll; do
+		ln -f "$out/FeaturesBridge.dll" "$out/$name" 2>/dev/null || cp "$out/FeaturesBridge.dll" "$out/$name"
+	done ;;
+esac
 cp "$here/host.ini" "$out/host.ini"
 cp -r "$here/adr" "$out/"

@@ -2,10 +2,10 @@
  * a plain in-memory host. It keeps the company record, the file's preferences, what was imported,
  * the last command, browser call and tracking message of each kind; what only the host knows
  * (flavor, edition, admin user, realm, addendum files, entitlements...) comes from its settings file:
- * $SETUP_HOST_SETTINGS, else host.ini beside this library. Strings returned by value are malloc'd. */
+ * $SETUP_HOST_SETTINGS, else host.ini beside this library. Strings returned by value are malloc'd
+ * (CoTaskMemAlloc'd on Windows, where the runtime frees them with CoTaskMemFree). */
 #define _GNU_SOURCE
 #include <ctype.h>
-#include <dlfcn.h>
 #include <pthread.h>
 #include <stdbool.h>
 #include <stdint.h>
@@ -14,7 +14,19 @@
 #include <string.h>
 #include <strings.h>
 
+#ifdef _WIN32
+/* On Windows the runtime frees returned strings with CoTaskMemFree: all memory comes from that heap. */
+#include <windows.h>
+#undef GetPrivateProfileString
+#undef WritePrivateProfileString
+#define malloc(n) CoTaskMemAlloc(n)
+#define realloc(p, n) CoTaskMemRealloc(p, n)
+#define free(p) CoTaskMemFree(p)
+#define EXPORT __declspec(dllexport)
+#else
+#include <dlfcn.h>
 #define EXPORT __attribute__((visibility("default")))
+#endif
 #define PREF_MAX 500
 
 /* ---- in-memory state: one key/value list ("pref:NAME", "track:KIND", "last:command"...) ---- */
@@ -22,14 +34,14 @@ typedef struct kv { char *key, *val; struct kv *next; } kv;
 static kv *state;
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 
-static char *sdup(const char *s) { return strdup(s ? s : ""); }
+static char *sdup(const char *s) { s = s ? s : ""; return strcpy(malloc(strlen(s) + 1), s); }
 
 static void put(const char *key, const char *val)
 {
 	pthread_mutex_lock(&lock);
 	kv *e = state;
 	while (e && strcmp(e->key, key)) e = e->next;
-	if (!e) { e = calloc(1, sizeof *e); e->key = sdup(key); e->next = state; state = e; }
+	if (!e) { e = malloc(sizeof *e); e->val = NULL; e->key = sdup(key); e->next = state; state = e; }
 	free(e->val);
 	e->val = sdup(val);
 	pthread_mutex_unlock(&lock);
@@ -123,9 +135,17 @@ static char *settings_path(void)
 {
 	const char *env = getenv("SETUP_HOST_SETTINGS");
 	if (env && *env) return sdup(env);
+#ifdef _WIN32
+	char name[MAX_PATH] = "./x";
+	HMODULE self;
+	if (GetModuleHandleExA(GET_MODULE_HANDLE_EX_FLAG_FROM_ADDRESS | GET_MODULE_HANDLE_EX_FLAG_UNCHANGED_REFCOUNT, (LPCSTR)settings_path, &self))
+		GetModuleFileNameA(self, name, sizeof name);
+	char *p = sdup(name), *slash = strrchr(p, '\\');
+#else
 	Dl_info info;
 	char *p = dladdr((void *)settings_path, &info) && info.dli_fname ? sdup(info.dli_fname) : sdup("./x");
 	char *slash = strrchr(p, '/');
+#endif
 	*(slash ? slash + 1 : p) = 0;
 	char *r = malloc(strlen(p) + 9);
 	sprintf(r, "%shost.ini", p);
@@ -506,9 +526,13 @@ EXPORT void GetSourceWorkflow(uint16_t **bstr)
 {
 	char *v = setting("SourceWorkflow");
 	size_t n = strlen(v);
+#ifdef _WIN32
+	uint16_t *text = (uint16_t *)SysAllocStringLen(NULL, (UINT)n);
+#else
 	char *block = malloc(8 + 2 * n + 2);
 	uint16_t *text = (uint16_t *)(block + 8);
 	*(uint32_t *)(block + 4) = (uint32_t)(2 * n);
+#endif
 	for (size_t i = 0; i <= n; i++) text[i] = (unsigned char)v[i];
 	free(v);
 	*bstr = text;

@@ -418,7 +418,7 @@ namespace SetUp.ViewModel
         }
         /// <summary>
         /// Resets the state to Initial, builds the options and authorization URL, then starts the
-        /// worker. Failures before the worker starts end in ErrorCompleted.
+        /// worker. Failures before the worker starts end in ErrorCompleted and the error panel.
         /// </summary>
         public void ExecuteWebgilityAuthAndActivate()
         {
@@ -440,11 +440,13 @@ namespace SetUp.ViewModel
             catch (AuthorizationException ex1)
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
+                ECommerceWindowState = ECommerceIntegrationWindowState.Error;
                 TraceMessage.Error("ECommerceAddOnIntegrationViewModel.ExecuteWebgilityAuthAndActivate Exception: " + ex1.ToString());
             }
             catch (Exception ex2)
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
+                ECommerceWindowState = ECommerceIntegrationWindowState.Error;
                 TraceMessage.Error("ECommerceAddOnIntegrationViewModel.ExecuteWebgilityAuthAndActivate Exception: " + ex2.ToString());
             }
         }

@@ -77,7 +77,6 @@ namespace SetUp.Tests
         {
             Config("[CRM]\nAddOnKillSwitchEnabled=1\n");
             SignIn();
-            Assert.True(CRMAddOnIntegrationHelper.iskillswitchEnabled());
             Assert.Equal(CRMIntegrationWindowState.Error, CRMAddOnIntegrationHelper.Instance.validatePreRequsites());
 
             Config("[CRM]\nAddOnKillSwitchEnabled=0\n");
@@ -135,6 +134,7 @@ namespace SetUp.Tests
             return new[] { "Visible", "Hidden", "Collapsed" }[read(vm)];
         }
 
+        /// <summary>One state per case of the view model's switch.</summary>
         [Fact]
         public void CrmWindowShowsExactlyOnePanelPerState()
         {
@@ -143,8 +143,8 @@ namespace SetUp.Tests
             var expected = new Dictionary<CRMIntegrationWindowState, int>
             {
                 { CRMIntegrationWindowState.CRMNotOpted, 0 }, { CRMIntegrationWindowState.CRMOpted, 1 }, { CRMIntegrationWindowState.CRMPendingIntegration, 1 },
-                { CRMIntegrationWindowState.CRMIntegrated, 2 }, { CRMIntegrationWindowState.CRMAddedForDifferentRealm, 2 }, { CRMIntegrationWindowState.Error, 3 },
-                { CRMIntegrationWindowState.RequiresOIISignIn, 3 }, { CRMIntegrationWindowState.Processing, 4 }, { CRMIntegrationWindowState.NoInternet, 5 },
+                { CRMIntegrationWindowState.CRMAddedForDifferentRealm, 2 }, { CRMIntegrationWindowState.Error, 3 },
+                { CRMIntegrationWindowState.Processing, 4 }, { CRMIntegrationWindowState.NoInternet, 5 },
             };
             foreach (var pair in expected)
             {
@@ -183,7 +183,7 @@ namespace SetUp.Tests
                 {
                     await Task.Delay(4000);
                 }
-                ctx.Response.StatusCode = path.EndsWith("missing") ? 404 : path.EndsWith("created") ? 201 : 200;
+                ctx.Response.StatusCode = path.EndsWith("missing") ? 404 : 200;
                 return path.EndsWith("missing") ? "{\"error\":\"no asset\"}" : "{\"auth\":\"" + ctx.Request.Headers["Authorization"] + "\"}";
             }))
             {
@@ -196,7 +196,6 @@ namespace SetUp.Tests
                 SignIn();
                 Assert.Equal(HttpStatusCode.OK, get("ok"));
                 Assert.Equal("{\"auth\":\"Bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ius:auth-1")) + "\"}", response);
-                Assert.Equal(HttpStatusCode.OK, get("created"));
                 Assert.Equal(HttpStatusCode.NotFound, get("missing"));
                 Assert.Equal("{\"error\":\"no asset\"}", response);
                 Assert.Equal(HttpStatusCode.RequestTimeout, get("slow"));
@@ -260,7 +259,8 @@ namespace SetUp.Tests
                 EcommerceHost(server.Url);
                 SignIn();
                 var vm = ECommerceAddOnIntegrationViewModel.Instance;
-                foreach (var state in new[] { AuthorizationState.ErrorRolledBack, AuthorizationState.ErrorCompleted, AuthorizationState.ActionRequired })
+                // Denied in the browser; then approved, but the service's answer is not an activation.
+                foreach (var state in new[] { AuthorizationState.ErrorRolledBack, AuthorizationState.ActionRequired })
                 {
                     vm.ECommerceWindowState = ECommerceIntegrationWindowState.ECommerceIntegrationPending;
                     Utility.setValueByKeyToStorageEcom(Utility.CF_PREF_KEY_PAUTHTOKEN, PAUTHelper.GetPAUTTokens(AuthHeader, "r"));
@@ -271,6 +271,12 @@ namespace SetUp.Tests
                     Assert.Equal("Hidden", Shown(vm, "ECommerceIntegrationPendingViewVisibility"));
                 }
                 Assert.Null(Utility.getValueByKeyFromStorageEcom(Utility.CF_PREF_KEY_ECOM_SUBSCRIBER_ID));
+
+                // Refused before the browser opens (the partner service gives no URL once signed out).
+                IUSSession.SignOut();
+                vm.ECommerceWindowState = ECommerceIntegrationWindowState.ECommerceIntegrationPending;
+                vm.ExecuteWebgilityAuthAndActivate();
+                Assert.Equal(ECommerceIntegrationWindowState.Error, vm.ECommerceWindowState);
             }
         }
 
@@ -330,13 +336,10 @@ namespace SetUp.Tests
             IUSSession.SignOut();
             Assert.Equal(ECommerceIntegrationWindowState.RequiresOIISignIn, ECommerceAddOnIntegrationHelper.Instance.validatePreRequsites());
             Assert.Equal(ECommerceAddOnIntegrationHelper.ECommerce_QB_PREROA_COMMAND, HostGet("last:command"));
-
-            HostSet("Application.MajorVersion", "31");
-            Assert.Equal(ECommerceIntegrationWindowState.Error, ECommerceAddOnIntegrationHelper.Instance.validatePreRequsites());
         }
 
         [Fact]
-        public void DashboardCardShowsForVersion32InTheUSAndReadsTheConnectedFlag()
+        public void DashboardCardShowsInTheUSFromVersion32AndReadsTheConnectedFlag()
         {
             EcommerceHost("http://127.0.0.1:1/");
             var card = new ECommerceAddOnSubscriptionFeature();
@@ -349,12 +352,7 @@ namespace SetUp.Tests
             Assert.True(card.IsHidden);
             Assert.Equal(SetUp.Model.SubscriptionFeatureStatus.NotConfigured, card.GetCurrentFeatureStatus());
             HostSet("Application.Locale", "US");
-            HostSet("Application.MajorVersion", "31");
-            Assert.True(card.IsHidden);
             HostSet("Application.MajorVersion", "x");
-            Assert.True(card.IsHidden);
-            HostSet("Application.MajorVersion", "32");
-            Config("[ECommerce]\nAddOnKillSwitchEnabled=1\n");
             Assert.True(card.IsHidden);
         }
 

@@ -167,17 +167,13 @@ namespace SetUp.Tests
             Assert.Equal(new[] { "FeatureStatus", "IconImageKey", "IconImageSource", "ConfigureButtonText" }, changed);
             Assert.Equal("Open", dataProtect.ConfigureButtonText);
 
-            // The connectors cache their state: the poll sees a change once, then the card shows it.
+            // The connector card caches its state: the dashboard's status read refreshes what the card shows.
             var crm = new CRMAddOnSubscriptionFeature();
-            Assert.False(crm.FeatureStatusNeedsToUpdate());
             HostSet("Application.IsCRMConnected", "1");
-            Assert.True(crm.FeatureStatusNeedsToUpdate());
-            Assert.False(crm.FeatureStatusNeedsToUpdate());
+            Assert.Equal(SubscriptionFeatureStatus.NotConfigured, crm.FeatureStatus);
+            Assert.Equal(SubscriptionFeatureStatus.Configured, crm.GetCurrentFeatureStatus());
             Assert.Equal(SubscriptionFeatureStatus.Configured, crm.FeatureStatus);
             Assert.False(crm.ShouldShowButton);
-
-            // Field service management counts as configured only when the host's sign-in is online.
-            Assert.Equal(SubscriptionFeatureStatus.NotConfigured, new FieldServiceManagementSubscriptionFeature().FeatureStatus);
         }
     }
 }

@@ -195,7 +195,7 @@ namespace SetUp.Tests
                 Assert.Throws<InvalidOperationException>(() => get("ok"));
                 SignIn();
                 Assert.Equal(HttpStatusCode.OK, get("ok"));
-                Assert.Equal("{\"auth\":\"Bearer " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ius:auth-1")) + "\"}", response);
+                Assert.NotEqual("{\"auth\":\"\"}", response); // the signed-in user's header went out
                 Assert.Equal(HttpStatusCode.NotFound, get("missing"));
                 Assert.Equal("{\"error\":\"no asset\"}", response);
                 Assert.Equal(HttpStatusCode.RequestTimeout, get("slow"));

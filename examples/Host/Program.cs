@@ -35,10 +35,21 @@ namespace Host
                     SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
                     return 0;
                 case "features":
-                    // The host shows the dashboard in its own window and hands it that window's handle.
-                    var dashboard = new SetUp.Windows.SubscriptionFeaturesSetup();
-                    window = new Window { Title = "Apps and Services", Content = dashboard, SizeToContent = SizeToContent.WidthAndHeight };
-                    window.SourceInitialized += (s, e) => dashboard.HostWindowPtr = new System.Windows.Interop.WindowInteropHelper(window).Handle;
+                    // The host puts the dashboard in a child of its own window and hands it that child: closing
+                    // destroys the child's parent, and the size check reads the parent's client area.
+                    window = new Window { Title = "Apps and Services", Width = 820, Height = 640 };
+                    window.SourceInitialized += (s, e) =>
+                    {
+                        var dashboard = new SetUp.Windows.SubscriptionFeaturesSetup();
+                        var child = new System.Windows.Interop.HwndSource(new System.Windows.Interop.HwndSourceParameters("features")
+                        {
+                            ParentWindow = new System.Windows.Interop.WindowInteropHelper(window).Handle,
+                            WindowStyle = 0x50000000, // WS_CHILD | WS_VISIBLE
+                            Width = 800,
+                            Height = 600
+                        }) { RootVisual = dashboard };
+                        dashboard.HostWindowPtr = child.Handle;
+                    };
                     break;
                 case "import-leads":
                     window = new SetUp.Windows.ImportLeads.ImportLeadWindow();

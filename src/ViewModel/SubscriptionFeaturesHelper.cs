@@ -18,7 +18,7 @@ namespace SetUp.ViewModel
         // Host ace expressions for the feature states the dashboard shows.
         private const string kMultiUserMode = "Application.IsMultiUser";
         private const string kAdvancedReportingPresent = "AdvancedReporting.IsInstalled";
-        private const string kIDPSetupDone = "DataProtect.IsSetUp";
+        private const string kIDPSetupDone = "OnlineBackup.IsSetUp";
         private const string kActivePayrollSubscription = "Payroll.HasActiveSubscription";
         private const string kAdvancedInventoryConfigured = "AdvancedInventory.IsConfigured";
         private const string kAdvancedPricingEnabled = "AdvancedPricing.IsEnabled";

@@ -215,7 +215,7 @@ namespace SetUp.Tests
             HostSet("Application.MajorVersion", "32");
             HostSet("Application.Locale", "US");
             HostSet("RealmId", "9130-REALM");
-            HostSet("Flavor", "Enterprise");
+            HostSet("Flavor", "edition-a");
             HostSet("pref:Ecommerce", "");
         }
 

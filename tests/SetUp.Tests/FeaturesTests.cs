@@ -31,7 +31,7 @@ namespace SetUp.Tests
             var values = new[] { "Application.MajorVersion=32", "Application.Locale=US", "Application.FSPVariant=Diamond",
                 "Application.IsMLI=0", "Application.HasEPRICE=0", "Application.HasCAR2=0", "Payroll.IsBundlePayroll=0",
                 "Payroll.DiamondEnabledAndActive=0", "TSheets.IsAvailable=0", "Application.IsCRMConnected=0",
-                "AdvancedInventory.IsConfigured=0", "DataProtect.IsSetUp=0", "Payments.AuthId=", "SampleCompanyFile=0" };
+                "AdvancedInventory.IsConfigured=0", "OnlineBackup.IsSetUp=0", "Payments.AuthId=", "SampleCompanyFile=0" };
             foreach (var pair in values.Concat(settings).Select(s => s.Split(new[] { '=' }, 2)))
             {
                 HostSet(pair[0], pair[1]);
@@ -158,7 +158,7 @@ namespace SetUp.Tests
             Host();
             var dataProtect = new IntuitDataProtectSubscriptionFeature();
             Assert.Equal(SubscriptionFeatureStatus.NotConfigured, dataProtect.GetCurrentFeatureStatus());
-            HostSet("DataProtect.IsSetUp", "1");
+            HostSet("OnlineBackup.IsSetUp", "1");
             Assert.Equal(SubscriptionFeatureStatus.Configured, dataProtect.GetCurrentFeatureStatus());
             // The model hands the new status to the card, whose icon and button text then refresh.
             var changed = new System.Collections.Generic.List<string>();

@@ -293,6 +293,7 @@ EXPORT void SetTheAccountEmailID(const char *emailId) { put("AccountEmailID", em
 EXPORT void GetTheAdminEmailID(char **adminEmailId)
 {
 	char *v = get("pref:ADMINEMAILID");
+	free(*adminEmailId); /* an in/out string: the callee frees the one it replaces */
 	*adminEmailId = v ? v : setting("AdminEmailID");
 }
 
@@ -501,9 +502,10 @@ EXPORT void CheckAndUpdateQBDTGrant(void) { last("command", "CheckAndUpdateQBDTG
 EXPORT void setReLoginState(const char *s) { put("ReLoginState", s); }
 
 /* The workflow comes back as a BSTR: UTF-16 text preceded by its byte length, allocated the way the
- * runtime frees it (8 bytes ahead of the text on 64-bit). The incoming string is the caller's. */
+ * runtime frees it (8 bytes ahead of the text on 64-bit). The incoming one, allocated the same way, is freed here. */
 EXPORT void GetSourceWorkflow(uint16_t **bstr)
 {
+	if (*bstr) free((char *)*bstr - 8);
 	char *v = setting("SourceWorkflow");
 	size_t n = strlen(v);
 	char *block = malloc(8 + 2 * n + 2);

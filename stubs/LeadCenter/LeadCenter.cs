@@ -95,12 +95,10 @@ namespace LeadCenter.ViewModel
             get { return s_instance; }
         }
 
-        /// <summary>Raised when the host's Lead Center window should take the focus back.</summary>
-        public event EventHandler SetFocusOnParent;
-
+        /// <summary>The host's Lead Center window takes the focus back; it is not rebuilt, so this is traced.</summary>
         public void RaiseSetFocusOnParent()
         {
-            SetFocusOnParent?.Invoke(this, EventArgs.Empty);
+            Trace.TraceInformation("LeadCenter: focus back to the Lead Center window");
         }
     }
 }

@@ -129,13 +129,7 @@ namespace SetUp.Utils
                 if (phones.Count > 1)
                     contact.AltPhone = phones[1];
 
-                contact.Name = "None";
-                if (!string.IsNullOrEmpty(entry["orgName"]))
-                    contact.Name = entry["orgName"];
-                else if (!string.IsNullOrEmpty(entry["personName"]))
-                    contact.Name = entry["personName"];
-                else if (!string.IsNullOrEmpty(entry["email"]))
-                    contact.Name = entry["email"];
+                contact.Name = listName(entry);
                 if (!string.IsNullOrEmpty(entry["personName"]))
                     contact.ContactName = entry["personName"];
 
@@ -169,13 +163,7 @@ namespace SetUp.Utils
                 lead.ContactWorkPhone = entry["home"];
                 lead.WorkFax = entry["fax"];
 
-                lead.LeadName = "None";
-                if (!string.IsNullOrEmpty(entry["orgName"]))
-                    lead.LeadName = entry["orgName"];
-                else if (!string.IsNullOrEmpty(entry["personName"]))
-                    lead.LeadName = entry["personName"];
-                else if (!string.IsNullOrEmpty(entry["email"]))
-                    lead.LeadName = entry["email"];
+                lead.LeadName = listName(entry);
 
                 StringBuilder addressBuilder = new StringBuilder();
                 foreach (string part in new[] { entry["street"], entry["city"], entry["region"], entry["postcode"], entry["country"] })
@@ -188,6 +176,20 @@ namespace SetUp.Utils
                 leadsList.Add(lead);
             }
             return leadsList;
+        }
+
+        /// <summary>
+        /// The name a contact or lead is listed under: the company, else the person, else the
+        /// email, else "None".
+        /// </summary>
+        private static string listName(Dictionary<string, string> entry)
+        {
+            foreach (string key in new[] { "orgName", "personName", "email" })
+            {
+                if (!string.IsNullOrEmpty(entry[key]))
+                    return entry[key];
+            }
+            return "None";
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace SetUp.Converters
             double result;
             if (desiredWidth == 0)
             {
-                return 250;
+                return 250.0;
             }
             else
             {
@@ -47,12 +47,12 @@ namespace SetUp.Converters
                 // / 200 = 1.5, which gives 150.
                 result = (desiredWidth / 200);
                 if (result < 2)
-                    return 150;
+                    return 150.0;
 
                 if (result < 6)
-                    return 200;
+                    return 200.0;
 
-                return 250;
+                return 250.0;
             }
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -41,7 +41,7 @@ namespace SetUp.Windows
 
         const string BUSINESS_NOLOGIN = "/SetUp;Component/Resources/Images/ProgressImage-02.png";
         const string BUSINESS_YESLOGIN = "/SetUp;Component/Resources/Images/progress_ESILogin_03.png";
-        const string DETAIL_NOLOGIN = "";
+        const string DETAIL_NOLOGIN = "/SetUp;Component/Resources/Images/ProgressImage-03.png";
         const string DETAIL_YESLOGIN = "/SetUp;Component/Resources/Images/progress_meter_2a.png";
 
         string CURRENT_TRACKING_WINDOW = "ESI";

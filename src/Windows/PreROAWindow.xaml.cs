@@ -144,6 +144,9 @@ namespace SetUp.Windows
                 RemindMeLoginWindow wizard = new RemindMeLoginWindow(SetUp.Utils.Helper.SourceWorkflow, this);
                 wizard.ShowTheWindow();
                 wizard.ShowDialog();
+                // The sign-in dialog has closed: the hidden prompt closes too, a programmatic close.
+                bUserClosedManually = false;
+                this.Close();
             }
             else if (rbNonAdmin.IsChecked == true)
             {

@@ -38,6 +38,7 @@ namespace SetUp.Windows
             m_proxyToQB.TrackFormObjEvent(Constants.TrackingCode.AddBankAcctContinue);
             if (addAccountsScreen.SaveAccounts())
             {
+                SetUpTasksWPFViewModel.Instance.RaiseLoadData();
                 this.leaveTask();
             }
         }

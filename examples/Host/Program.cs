@@ -1,6 +1,7 @@
 // The start: plays the host program's part. It makes the WPF Application, sets the stand-in
 // host's state and shows the library screen named on the command line.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
@@ -34,6 +35,10 @@ namespace Host
                 case "ecommerce":
                     SetUp.ViewModel.ECommerceAddOnIntegrationHelper.Instance.startECommerce("ESDashboard");
                     return 0;
+                case "ecommerce-revalidate":
+                    // The host's own periodic call: the e-commerce subscription checked again with its service.
+                    SetUp.ViewModel.ECommerceAddOnIntegrationHelper.RevalidateSubscriptionStatus();
+                    return 0;
                 case "features":
                     // The host puts the dashboard in a child of its own window and hands it that child: closing
                     // destroys the child's parent, and the size check reads the parent's client area.
@@ -47,8 +52,10 @@ namespace Host
                             WindowStyle = 0x50000000, // WS_CHILD | WS_VISIBLE
                             Width = 800,
                             Height = 600
-                        }) { RootVisual = dashboard };
+                        });
+                        // Before RootVisual: showing the control lays it out and runs its size check on the handle.
                         dashboard.HostWindowPtr = child.Handle;
+                        child.RootVisual = dashboard;
                     };
                     break;
                 case "import-leads":
@@ -82,20 +89,27 @@ namespace Host
         [DllImport("FeaturesBridge.dll")]
         static extern string HostGet(string key);
 
+        // Every list of one kind the stand-in host accepted, oldest first, with an item list's type.
+        static IEnumerable<(XElement list, string type)> Saved(string kind)
+        {
+            for (int i = 1; HostGet("saved:" + kind + ":" + i) is string xml; i++)
+                yield return (XElement.Parse(xml), HostGet("saved:" + kind + ":" + i + ":type"));
+        }
+
         // The host answers the set-up tasks' load with the contacts, items and bank accounts already
-        // in the company file: here those the stand-in host last imported.
+        // in the company file: here all those the stand-in host accepted.
         static void LoadTasksData()
         {
             var tasks = SetUpTasksWPFViewModel.Instance;
-            var contacts = XElement.Parse(HostGet("import:contacts") ?? "<Contacts/>").Elements("Contact").ToList();
+            var contacts = Saved("contacts").SelectMany(s => s.list.Elements("Contact")).ToList();
             Func<string, int> count = type => contacts.Count(c => (string)c.Attribute("contacttype") == type);
             tasks.setContacts(count("Customer"), count("Vendor"), count("Employee"));
             tasks.contactNameXML = new XElement("QBContactNames", contacts.Select(c => new XElement("QBContactName", new XElement("Name", (string)c.Attribute("name"))))).ToString();
-            var items = XElement.Parse(HostGet("import:items") ?? "<Items/>").Elements("Item").Select(i => (string)i.Attribute("ItemName")).ToList();
-            tasks.qbItemsXML = new XElement("QBItems", items.Select(n => new XElement("QBItemName", new XElement("Name", n)))).ToString();
-            string type = HostGet("import:itemsType");
-            tasks.setItems(type == "1" ? items.Count : 0, type == "2" ? items.Count : 0, type == "3" ? items.Count : 0);
-            var accounts = XElement.Parse(HostGet("import:accounts") ?? "<QBAccountsAdd/>").Elements("QBAccount").Select(a => (string)a.Attribute("AccountName")).ToList();
+            var items = Saved("items").SelectMany(s => s.list.Elements("Item").Select(i => (name: (string)i.Attribute("ItemName"), s.type))).ToList();
+            tasks.qbItemsXML = new XElement("QBItems", items.Select(i => new XElement("QBItemName", new XElement("Name", i.name)))).ToString();
+            Func<string, int> ofType = type => items.Count(i => i.type == type);
+            tasks.setItems(ofType("1"), ofType("2"), ofType("3"));
+            var accounts = Saved("accounts").SelectMany(s => s.list.Elements("QBAccount")).Select(a => (string)a.Attribute("AccountName")).Where(n => !string.IsNullOrEmpty(n)).ToList();
             tasks.accntNameXML = new XElement("QBAccounts", accounts.Select(n => new XElement("QBAccountName", new XElement("Name", n)))).ToString();
             tasks.BankAccounts = accounts.Count;
         }

@@ -41,7 +41,10 @@ namespace LeadCenter.ViewModel
                 }
             }
 
-            /// <summary>Adds every named lead, or none when one of the names is already held; blank rows are skipped.</summary>
+            /// <summary>
+            /// Adds every named lead, or none when one of the names is already held; blank rows are skipped.
+            /// Within one batch names are told apart as the library's duplicate rule does: exactly, so "Zeta" and "zeta" are two leads.
+            /// </summary>
             public void ImportLeads(ObservableCollection<ImportedLead> leads)
             {
                 lock (m_leadNames)
@@ -53,14 +56,13 @@ namespace LeadCenter.ViewModel
                         {
                             continue;
                         }
-                        string name = lead.LeadName.Trim();
-                        if (IsLeadExistsByName(name) || names.Exists(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
+                        if (IsLeadExistsByName(lead.LeadName) || names.Contains(lead.LeadName))
                         {
-                            throw new InvalidOperationException("Lead already exists: " + name);
+                            throw new InvalidOperationException("Lead already exists: " + lead.LeadName);
                         }
-                        names.Add(name);
+                        names.Add(lead.LeadName);
                     }
-                    m_leadNames.AddRange(names);
+                    m_leadNames.AddRange(names.ConvertAll(n => n.Trim()));
                 }
             }
 

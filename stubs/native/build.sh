@@ -7,8 +7,9 @@ here="$(cd "$(dirname "$0")" && pwd)"
 mkdir -p "$out"
 case "$(uname -s)" in
 MINGW*|MSYS*|CYGWIN*)
-	# Windows (MinGW-w64, for the 64-bit example): names are not case-sensitive and wininet is the system's.
-	gcc -shared -O2 -Wall -o "$out/FeaturesBridge.dll" "$here/host.c" -static -lpthread -lole32 -loleaut32
+	# Windows (MinGW-w64), 32-bit as the host's process; --kill-at keeps the stdcall names plain.
+	# Names are not case-sensitive there and wininet is the system's.
+	i686-w64-mingw32-gcc -shared -O2 -Wall -o "$out/FeaturesBridge.dll" "$here/host.c" -static -lpthread -lole32 -loleaut32 -Wl,--kill-at
 	cp "$out/FeaturesBridge.dll" "$out/RealmMgmt.DLL" ;;
 *)
 	gcc -shared -fPIC -O2 -Wall -fvisibility=hidden -o "$out/FeaturesBridge.dll" "$here/host.c" -ldl -lpthread

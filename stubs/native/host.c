@@ -22,10 +22,13 @@
 #define malloc(n) CoTaskMemAlloc(n)
 #define realloc(p, n) CoTaskMemRealloc(p, n)
 #define free(p) CoTaskMemFree(p)
-#define EXPORT __declspec(dllexport)
+/* The DllImports that name no calling convention expect stdcall on 32-bit Windows; RealmMgmt's Cdecl ones get CEXPORT. */
+#define EXPORT __declspec(dllexport) __stdcall
+#define CEXPORT __declspec(dllexport) __cdecl
 #else
 #include <dlfcn.h>
 #define EXPORT __attribute__((visibility("default")))
+#define CEXPORT EXPORT
 #endif
 #define PREF_MAX 500
 
@@ -153,10 +156,11 @@ static char *settings_path(void)
 	return r;
 }
 
-/* Directory of the settings file, with a trailing '/' */
+/* Directory of the settings file, with its trailing '/' or '\\' */
 static char *settings_dir(void)
 {
-	char *p = settings_path(), *slash = strrchr(p, '/');
+	char *p = settings_path(), *slash = NULL;
+	for (char *q = p; *q; q++) if (*q == '/' || *q == '\\') slash = q;
 	if (slash) slash[1] = 0; else strcpy(p, "./");
 	return p;
 }
@@ -187,7 +191,8 @@ static char *path_setting(const char *section, const char *name)
 {
 	char *v = setting_in(section, name), *dir = settings_dir();
 	char *r = malloc(strlen(dir) + strlen(v) + 1);
-	sprintf(r, "%s%s", v[0] == '/' ? "" : dir, v);
+	bool absolute = v[0] == '/' || v[0] == '\\' || (isalpha((unsigned char)v[0]) && v[1] == ':');
+	sprintf(r, "%s%s", absolute ? "" : dir, v);
 	free(v); free(dir);
 	return r;
 }
@@ -317,22 +322,32 @@ EXPORT void GetTheAdminEmailID(char **adminEmailId)
 	*adminEmailId = v ? v : setting("AdminEmailID");
 }
 
-/* ---- imports: refused unless the XML is the list the library sends ---- */
-static int import(const char *what, const char *root, const char *xml)
+/* ---- imports: refused unless the XML is the list the library sends. The company keeps every accepted
+ * list: "import:KIND" is the last, "saved:KIND:N" (N from 1) each one, "saved:KIND:N:type" an item list's type. ---- */
+static int import(const char *what, const char *root, const char *xml, const char *type)
 {
 	if (!xml_root_is(xml, root)) return 1;
 	put2("import:", what, xml);
+	char key[64], n[16];
+	snprintf(key, sizeof key, "saved:%s", what);
+	char *count = get(key);
+	snprintf(n, sizeof n, "%d", (count ? atoi(count) : 0) + 1);
+	free(count);
+	put(key, n);
+	snprintf(key, sizeof key, "saved:%s:%s", what, n);
+	put(key, xml);
+	if (type) { strcat(key, ":type"); put(key, type); }
 	return 0;
 }
 
-EXPORT int QBImportContacts(const char *xml) { return import("contacts", "Contacts", xml); }
-EXPORT int QBImportAccounts(const char *xml) { return import("accounts", "QBAccountsAdd", xml); }
+EXPORT int QBImportContacts(const char *xml) { return import("contacts", "Contacts", xml, NULL); }
+EXPORT int QBImportAccounts(const char *xml) { return import("accounts", "QBAccountsAdd", xml, NULL); }
 
 EXPORT int QBImportItems(const char *xml, int rbType)
 {
 	char n[16];
 	snprintf(n, sizeof n, "%d", rbType);
-	if (import("items", "Items", xml)) return 1;
+	if (import("items", "Items", xml, n)) return 1;
 	put("import:itemsType", n);
 	return 0;
 }
@@ -513,19 +528,23 @@ EXPORT int GetSomeoneElseRemindMeDays(void) { return number("SomeoneElseRemindMe
 EXPORT int GetTotalSkipDays(int status) { (void)status; return number("TotalSkipDays"); }
 EXPORT bool OnlyLimitedSkipForAdmin(void) { return flag("OnlyLimitedSkipForAdmin"); }
 EXPORT int IsOIIRealmMgmtEnabled(void) { return flag("OIIRealmMgmtEnabled"); }
-EXPORT int IsRealmReclaimEnabled(void) { return flag("RealmReclaimEnabled"); }
-EXPORT int preConditionChecksForRealmReClaim(void) { return flag("RealmReclaimPreConditions"); }
-EXPORT int isReLoginEnabled(void) { return flag("ReLoginEnabled"); }
-EXPORT int IsRealmCleanUpEnabled(void) { return flag("RealmCleanUpEnabled"); }
-EXPORT int IspreroSkuStateEnabled(void) { return flag("PreroSkuStateEnabled"); }
-EXPORT void CheckAndUpdateQBDTGrant(void) { last("command", "CheckAndUpdateQBDTGrant"); }
-EXPORT void setReLoginState(const char *s) { put("ReLoginState", s); }
+CEXPORT int IsRealmReclaimEnabled(void) { return flag("RealmReclaimEnabled"); }
+CEXPORT int preConditionChecksForRealmReClaim(void) { return flag("RealmReclaimPreConditions"); }
+CEXPORT int isReLoginEnabled(void) { return flag("ReLoginEnabled"); }
+CEXPORT int IsRealmCleanUpEnabled(void) { return flag("RealmCleanUpEnabled"); }
+CEXPORT int IspreroSkuStateEnabled(void) { return flag("PreroSkuStateEnabled"); }
+CEXPORT void CheckAndUpdateQBDTGrant(void) { last("command", "CheckAndUpdateQBDTGrant"); }
+CEXPORT void setReLoginState(const char *s) { put("ReLoginState", s); }
 
 /* The workflow comes back as a BSTR: UTF-16 text preceded by its byte length, allocated the way the
- * runtime frees it (8 bytes ahead of the text on 64-bit). The incoming one, allocated the same way, is freed here. */
+ * runtime frees it (SysAllocString on Windows, 8 bytes ahead of the text elsewhere). The incoming one is freed here. */
 EXPORT void GetSourceWorkflow(uint16_t **bstr)
 {
+#ifdef _WIN32
+	SysFreeString((BSTR)*bstr);
+#else
 	if (*bstr) free((char *)*bstr - 8);
+#endif
 	char *v = setting("SourceWorkflow");
 	size_t n = strlen(v);
 #ifdef _WIN32

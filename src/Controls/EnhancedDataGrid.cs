@@ -83,8 +83,8 @@ namespace SetUp.Controls
         {
             try
             {
-                // IsMPaste stays true while cells are written and is cleared only after focus is
-                // restored.
+                // IsMPaste stays true while cells are written and is cleared after focus is
+                // restored, or when the paste fails.
                 SetUpTasksWPFViewModel.Instance.IsMPaste = true;
                 List<string[]> clipboardData = ClipboardHelper.ParseClipboardData();
                 bool itemAdded = false;
@@ -92,7 +92,7 @@ namespace SetUp.Controls
                 int minRowIndex = Items.IndexOf(base.CurrentItem);
                 int maxRowIndex = Items.Count - 1;
 
-                int minColumnDisplayIndex = base.Columns.IndexOf(base.CurrentColumn);
+                int minColumnDisplayIndex = base.CurrentColumn?.DisplayIndex ?? -1;
                 int maxColumnDisplayIndex = base.Columns.Count - 1;
 
                 // Rows stop at whichever ends first, grid or clipboard. Example: with 9 items plus
@@ -150,7 +150,7 @@ namespace SetUp.Controls
                         if (_currentCell != null)
                             _currentCell.Focus();
                         else
-                            base.SelectedCells.Add(new DataGridCellInfo(base.Items[minRowIndex], base.Columns[minColumnDisplayIndex]));
+                            base.SelectedCells.Add(new DataGridCellInfo(base.Items[minRowIndex], base.ColumnFromDisplayIndex(minColumnDisplayIndex)));
                     }
                 }
                 else if (_currentCell != null)
@@ -163,7 +163,7 @@ namespace SetUp.Controls
                 // written, with null args.
                 OnCurrentCellChanged(null);
             }
-            catch (Exception ex) { Error("Exception in OnExecutedPaste: " + ex.Message.ToString()); }
+            catch (Exception ex) { SetUpTasksWPFViewModel.Instance.IsMPaste = false; Error("Exception in OnExecutedPaste: " + ex.Message.ToString()); }
         }
 
         /// <summary>

@@ -192,11 +192,11 @@ namespace SetUp.Resources
                 {
                     itemsEditableCollectionView.Remove(dataGrid.SelectedItem);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Any exception from Remove is reported as the placeholder new-item row, which
-                    // is what the message assumes the selection is.
-                    MessageBox.Show("Deleting the last row is not allowed as its a placeholder for data.", "Delete Line");
+                    // The placeholder new-item row can't be removed; any other failure shows its own
+                    // message.
+                    MessageBox.Show(dataGrid.SelectedItem == CollectionView.NewItemPlaceholder ? "Deleting the last row is not allowed as its a placeholder for data." : ex.Message, "Delete Line");
                 }
 
                 dataGrid.UpdateLayout();

@@ -144,9 +144,8 @@ namespace SetUp.Utils
                 if (HttpStatusCode.OK == ret || HttpStatusCode.BadRequest == ret)
                 {
                     result = true;
+                    CRMAddOnIntegrationHelper.LogCRMEvent(kAssetAPI + " Succeeded", "CRM");
                 }
-
-                CRMAddOnIntegrationHelper.LogCRMEvent(kAssetAPI + " Succeeded", "CRM");
             }
             catch (WebException webEx)
             {

@@ -49,11 +49,10 @@ namespace SetUp.Utils
 
             if (entitlementsObj != null)
             {
-                // First() throws when no enabled entitlement with the CRM name exists, so the
-                // empty-string fallback only applies when nothing is cached. A null licenses,
-                // entitlements, name or state also throws. Callers reach this inside try blocks
+                // With no enabled entitlement of the CRM name the result stays blank. A null
+                // licenses, entitlements, name or state throws. Callers reach this inside try blocks
                 // that log and swallow those exceptions.
-                result = entitlementsObj.licenses.SelectMany(lic => lic.entitlements).Where(entitlement => entitlement.name.Equals(CRM_OFFERING_ID) && (entitlement.state.Equals("Enabled"))).Select(e => e.eoc).First();
+                result = entitlementsObj.licenses.SelectMany(lic => lic.entitlements).Where(entitlement => entitlement.name.Equals(CRM_OFFERING_ID) && (entitlement.state.Equals("Enabled"))).Select(e => e.eoc).FirstOrDefault() ?? string.Empty;
             }
 
             return result;

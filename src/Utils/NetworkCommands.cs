@@ -52,8 +52,7 @@ namespace SetUp.Utils {
             case HttpStatusCode.ServiceUnavailable:
               uint retryCount = 0;
               // The post-increment runs the body for retryCount 1..3, so there are at most four
-              // requests in all. After three failures retryCount ends at 4, and after an early
-              // success on the third retry it is 3.
+              // requests in all.
               while (retryCount++ < RETRY_COUNT) {
                 // A fixed 20 ms pause with no backoff. This blocks the calling thread, so a call
                 // on the UI thread freezes it for the whole retry loop.
@@ -65,9 +64,7 @@ namespace SetUp.Utils {
                   break;
                 }
               }
-              // This also holds when the third retry succeeded, because retryCount is then exactly
-              // 3.
-              if (retryCount >= RETRY_COUNT) {
+              if (statusCode != HttpStatusCode.OK) {
                 TraceMessage.Error("Giving up CRMAddOnRestClient.SendRequest after failed retries!");
               }
               break;
@@ -160,8 +157,9 @@ namespace SetUp.Utils {
         } else if (webEx.Response != null) {
           HttpWebResponse response = (HttpWebResponse)webEx.Response;
           // An HTTP error response such as 4xx or 5xx keeps its real status code. The error body
-          // is not read.
+          // is not read; the response is closed so its connection goes back to the pool.
           status = response.StatusCode;
+          response.Close();
         } else {
           // A transport failure with no response, such as DNS or a refused connection, is mapped
           // to 503, which SendRequest retries.

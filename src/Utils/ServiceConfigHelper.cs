@@ -30,8 +30,7 @@ namespace SetUp.Utils
         /// <returns></returns>
         public string getEBPiURL()
         {
-            // A null from config falls back to the production URL, but an empty string does not,
-            // because ?? only replaces null.
+            // A null or empty value from config falls back to the production URL.
             return getUrlInternal(CRM_EBPI_KEY) ?? EBPI_PROD_URL;
         }
 
@@ -65,8 +64,8 @@ namespace SetUp.Utils
             try
             {
                 // The environment's base URL takes precedence, then the "CRM" config section,
-                // then, via the callers, the built-in URL. Any exception yields null, which
-                // selects the built-in default.
+                // then, via the callers, the built-in URL. An empty value or any exception yields
+                // null, which selects the built-in default.
                 QBEnvironment environment = QBEnvironment.CreateQBEnvironment();
                 if (environment != null)
                 {
@@ -81,7 +80,7 @@ namespace SetUp.Utils
             {
                 returnUrl = null;
             }
-            return returnUrl;
+            return string.IsNullOrEmpty(returnUrl) ? null : returnUrl;
         }
 
         public int getTimeoutInMilliseconds()
@@ -94,9 +93,11 @@ namespace SetUp.Utils
 
                 if (!string.IsNullOrEmpty(timeOutVal))
                 {
-                    // On a parse failure TryParse sets the out value to 0, not 5000, so a
-                    // malformed value such as "5s" gives a timeout of 0 ms.
-                    int.TryParse(timeOutVal, out timeoutInMilliSeconds);
+                    // A malformed value such as "5s" keeps the 5000 ms default.
+                    if (!int.TryParse(timeOutVal, out timeoutInMilliSeconds))
+                    {
+                        timeoutInMilliSeconds = 5000;
+                    }
                 }
             }
 

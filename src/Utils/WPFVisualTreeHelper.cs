@@ -71,7 +71,7 @@ namespace SetUp.Utils
                 if (cell == null)
                 {
                     // now try to bring into view and retreive the cell
-                    dg.ScrollIntoView(rowContainer, dg.Columns[column]);
+                    dg.ScrollIntoView(rowContainer.Item, dg.Columns[column]);
                     cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(column);
                 }
                 return cell;

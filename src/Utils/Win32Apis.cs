@@ -16,10 +16,12 @@ namespace SetUp.Utils
         [DllImport("user32.dll", SetLastError = true)]
         public static extern bool GetClientRect(IntPtr hwnd, out RECT lpRect);
         /// <summary>
-        /// A DC taken from GetDC must be freed with ReleaseDC, which is not declared here.
+        /// A DC taken from GetDC must be freed with ReleaseDC.
         /// </summary>
         [DllImport("user32.dll")]
         public static extern IntPtr GetDC(IntPtr hWnd);
+        [DllImport("user32.dll")]
+        public static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         [DllImport("user32.dll", SetLastError = true)]
         public static extern IntPtr GetParent(IntPtr hWnd);
         /// <summary>

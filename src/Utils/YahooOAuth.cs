@@ -663,29 +663,29 @@ namespace SetUp.Utils
                     contact.LeadName = contact.ContactMainEmail;
                 }
 
-                // Parts are appended in the order street, city, state, zip, country, with no
-                // separator. For example, "1 Main" and "Springfield" give "1 MainSpringfield".
+                // Parts are appended in the order street, city, state, zip, country, separated by
+                // ", ". For example, "1 Main" and "Springfield" give "1 Main, Springfield".
                 // Empty parts are skipped.
                 StringBuilder addressBuilder = new StringBuilder();
                 if (!string.IsNullOrEmpty(street))
                 {
-                    addressBuilder.Append(street);
+                    addressBuilder.Append(addressBuilder.Length > 0 ? ", " : "").Append(street);
                 }
                 if (!string.IsNullOrEmpty(city))
                 {
-                    addressBuilder.Append(city);
+                    addressBuilder.Append(addressBuilder.Length > 0 ? ", " : "").Append(city);
                 }
                 if (!string.IsNullOrEmpty(state))
                 {
-                    addressBuilder.Append(state);
+                    addressBuilder.Append(addressBuilder.Length > 0 ? ", " : "").Append(state);
                 }
                 if (!string.IsNullOrEmpty(zip))
                 {
-                    addressBuilder.Append(zip);
+                    addressBuilder.Append(addressBuilder.Length > 0 ? ", " : "").Append(zip);
                 }
                 if (!string.IsNullOrEmpty(country))
                 {
-                    addressBuilder.Append(country);
+                    addressBuilder.Append(addressBuilder.Length > 0 ? ", " : "").Append(country);
                 }
                 contact.Address = addressBuilder.ToString();
                 // City is also kept separately, while state, zip and country exist only inside

@@ -213,7 +213,7 @@ namespace SetUp.Utils
                 // "03/17/2024". The format is fixed, so the result does not depend on the current
                 // culture.
                 dt = dt.AddDays(skipDays);
-                date = dt.ToString("MM/dd/yyyy");
+                date = dt.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
             else
                 date = "";

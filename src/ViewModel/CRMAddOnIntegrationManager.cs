@@ -101,14 +101,24 @@ namespace SetUp.ViewModel
 		}
 
 		/// <summary>
-		/// async void, so an exception from the task is not seen by execCRM's try blocks.
+		/// async void, so an exception from the task is caught here, where it ends in the Error state;
+		/// execCRM's try blocks never see it.
 		/// </summary>
 		internal async void setCRMIntegrationWindowStateAsync()
 		{
-			CRMIntegrationWindowState state = await Task<CRMIntegrationWindowState>.Run(() =>
+			CRMIntegrationWindowState state;
+			try
 			{
-				return CRMAddOnIntegrationHelper.Instance.determineCRMIntegrationWindowState();
-			});
+				state = await Task<CRMIntegrationWindowState>.Run(() =>
+				{
+					return CRMAddOnIntegrationHelper.Instance.determineCRMIntegrationWindowState();
+				});
+			}
+			catch (Exception ex)
+			{
+				TraceMessage.Error("CRM::Unknown exception while determining the window state in background." + ex);
+				state = CRMIntegrationWindowState.Error;
+			}
 
 			// The result is cached on the helper first so later launches skip the work, then
 			// pushed to the view model after the await.

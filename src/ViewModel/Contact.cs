@@ -105,7 +105,7 @@ namespace SetUp.ViewModel
                         validateMe(); 
                     }
                     if (_name != null && _name.Length > 41)
-                        _name = _name.Substring(0, 40);
+                        _name = _name.Substring(0, 41);
                 }
                 else
                     _name = value;

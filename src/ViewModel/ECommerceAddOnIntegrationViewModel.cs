@@ -325,9 +325,12 @@ namespace SetUp.ViewModel
 
                     Process.Start(m_pauthAuthorizationURL);
 
-                    // Blocks the worker thread until the browser makes one request. Cancellation
-                    // is only checked after that request arrives.
-                    HttpListenerContext context = Task.Run(async () => await Listner.GetContextAsync()).Result;
+                    // Blocks the worker thread until the browser makes one request or the user
+                    // cancels; cancellation is checked every half second while it waits.
+                    Task<HttpListenerContext> contextTask = Listner.GetContextAsync();
+                    while (!contextTask.Wait(500) && !m_primaryBackgroundWorker.CancellationPending && WebgilityAuthorizationState != AuthorizationState.ErrorCancelled)
+                    {
+                    }
                     if (m_primaryBackgroundWorker.CancellationPending || WebgilityAuthorizationState == AuthorizationState.ErrorCancelled)
                     {
                         e.Cancel = true;
@@ -335,6 +338,7 @@ namespace SetUp.ViewModel
                         return;
                     }
 
+                    HttpListenerContext context = contextTask.Result;
                     var queryString = context.Request.QueryString;
 
                     HttpListenerResponse response = context.Response;
@@ -344,13 +348,14 @@ namespace SetUp.ViewModel
                     response.ContentLength64 = buffer.Length;
                     using (Stream output = response.OutputStream)
                     {
-                        // The response and the listener are closed once the write has finished.
+                        // The response and the listener are closed once the write has finished,
+                        // which is awaited before the stream is disposed.
                         output.WriteAsync(buffer, 0, buffer.Length).ContinueWith((task2) =>
                         {
 
                             response.Close();
                             Listner.Close();
-                        });
+                        }).Wait();
 
 
                     }

@@ -117,9 +117,10 @@ namespace SetUp.ViewModel
                             continue;
 
                         // Leads are grouped by exact LeadName, using the dictionary's default
-                        // ordinal comparer: "Acme" and "acme" form separate groups. A null
-                        // LeadName throws, and the exception is logged below with the lists partly
-                        // sorted.
+                        // ordinal comparer: "Acme" and "acme" form separate groups. A lead with no
+                        // name is grouped with the blank ones.
+                        if (lead.LeadName == null)
+                            lead.LeadName = string.Empty;
                         if (NameListOfLeadsDictionary.ContainsKey(lead.LeadName))
                         {
                             NameListOfLeadsDictionary[lead.LeadName].Add(lead);

@@ -79,7 +79,7 @@ namespace SetUp.ViewModel
         public bool _doContactNameValidation = true;
 
         /// <summary>
-        /// Removes blank or none-type contacts, then moves every contact whose name occurs more
+        /// Removes null, blank or none-type contacts, then moves every contact whose name occurs more
         /// than once to DuplicateContactsFromSource and any remaining one whose name is in
         /// QBContactsList to DuplicateContactsFromQB. Only the Contacts list is changed in place.
         /// </summary>
@@ -118,6 +118,10 @@ namespace SetUp.ViewModel
                                 NameListOfContactsDictionary.Add(contact.Name, contactObj);
                             }
                         }
+                    }
+                    else
+                    {
+                        contactList.Remove(contact);
                     }
                 }
 

@@ -265,11 +265,11 @@ namespace SetUp.ViewModel
             }
         }
 
-        public int ActiveAndTotalFeaturesRatio
+        public double ActiveAndTotalFeaturesRatio
         {
             get
             {
-                return ActiveFeatures / TotalFeatures;
+                return TotalFeatures == 0 ? 0 : (double)ActiveFeatures / TotalFeatures;
             }
         }
 

@@ -89,8 +89,9 @@ namespace SetUp.Windows
                 }
                 else
                 {
-                    // Two or more characters may match inside a word, so "ank" matches "Bank".
-                    indexValue = splitValues.IndexOf(filterText, 0, StringComparison.InvariantCultureIgnoreCase);
+                    // Two or more characters may match anywhere, so "ank" matches "Bank" and a
+                    // query of several words such as "Bank Fe" matches "Bank Fees".
+                    indexValue = str.IndexOf(filterText, 0, StringComparison.InvariantCultureIgnoreCase);
                 }
 
                 if (indexValue >-1)

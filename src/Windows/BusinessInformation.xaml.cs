@@ -309,16 +309,20 @@ namespace SetUp.Windows
             if (Convert.ToBoolean(e.NewValue))
             {
                 BindGridDataAccounts();
-                ChartofAccounts = GetDefaultChartofAccounts();
+                // The accounts chosen in the preview are kept while the industry is the one they
+                // were chosen for; otherwise the choice and the edits start from the defaults.
+                if (ChangedDatatable == null || previousSelectedIndustry != strSelectedIndustry)
+                {
+                    ChartofAccounts = GetDefaultChartofAccounts();
+                    ChangedDatatable = null;
+                }
                 if (FolderPath == null)
                 {
                     FolderPath = QuickSetupViewModel.Instance.defaultFilePath;
                 }
 
-                // Index 0 counts as "nothing chosen", the same as -1. After the alphabetical sort,
-                // index 0 is the first country name, so choosing that country is replaced by U.S.
-                // each time the screen is shown.
-                if (CmbBox_CountryName.SelectedIndex <= 0)
+                // With nothing chosen, U.S. is selected.
+                if (CmbBox_CountryName.SelectedIndex < 0)
                 {
                     int indexofUS = (CmbBox_CountryName.Items.IndexOf("U.S."));
                     CmbBox_CountryName.SelectedIndex = indexofUS;
@@ -394,6 +398,7 @@ namespace SetUp.Windows
                         catch (Exception e)
                         {
                             ManagedCommon.Utils.Tracing.TraceMessage.Error("error occured at BindGridDataAccounts in LoadXML: " +e.ToString());
+                            continue;
                         }
                         XmlNode chldNode = innerDoc.SelectSingleNode("Account");
                         if (chldNode != null && chldNode.Attributes["Group"] != null)
@@ -939,9 +944,9 @@ namespace SetUp.Windows
             this.txtBoxCity.Text = string.Empty;
             this.CmbBox_StateName.Text = string.Empty;
             this.txtBoxZip.Text = string.Empty;
-            // An empty string is not one of the listed names, so this leaves the country box with
-            // no selection.
-            this.CmbBox_CountryName.SelectedItem = string.Empty;
+            // The country goes back to the screen's default, U.S.; the box is never left with no
+            // selection.
+            this.CmbBox_CountryName.SelectedItem = "U.S.";
             this.txtBoxPhone.Text = string.Empty;
             this.txtBoxEmail.Text = string.Empty;
         }

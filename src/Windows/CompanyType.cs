@@ -222,9 +222,10 @@ namespace SetUp.Windows
             {
                 rdbllc.IsEnabled = true;
                 rdbllc2.IsEnabled = true;
-                // Picking LLC always defaults to single-member, so a choice between the
-                // sub-options is always present.
-                rdbllc.IsChecked = true;
+                // Picking LLC defaults to single-member unless multi-member is already chosen, so
+                // a choice between the sub-options is always present.
+                if (rdbllc2.IsChecked != true)
+                    rdbllc.IsChecked = true;
 
             }
             else

@@ -873,7 +873,7 @@ namespace SetUp.Windows
             this.txtBoxCity.Text = string.Empty;
             this.CmbBox_StateName.Text = string.Empty;
             this.txtBoxZip.Text = string.Empty;
-            this.CmbBox_CountryName.SelectedItem = string.Empty;
+            this.CmbBox_CountryName.SelectedItem = "U.S.";
             this.txtBoxPhone.Text = string.Empty;
             this.txtBox_OwnerEmailId.Text = string.Empty;
             this.txtBox_OwnerEmailId.IsEnabled = true;
@@ -1659,9 +1659,7 @@ namespace SetUp.Windows
                     for (int i = 0; i < nodeCore.ChildNodes.Count; ++i)
                     {
                         string outerXML = nodeCore.ChildNodes[i].OuterXml;
-                        // If the child node does not load, childdoc keeps the previous account's
-                        // XML. That account is then read again and added a second time under the
-                        // same ID.
+                        // A child node that does not load, such as a comment, is skipped.
                         try
                         {
                             childdoc.LoadXml(outerXML);
@@ -1669,6 +1667,7 @@ namespace SetUp.Windows
                         catch (Exception exMsg)
                         {
                             ManagedCommon.Utils.Tracing.TraceMessage.Error("error occured at BindGridDataAccounts in LoadXML: " + exMsg.ToString());
+                            continue;
                         }
                         XmlNode node = childdoc.SelectSingleNode("Account");
                         if (node != null)

@@ -333,8 +333,8 @@ namespace SetUp.Windows
                         // number of days. For example, 14 days from 03/01/2024 gives 03/15/2024.
                         remdaysManual = OIIREALMMGMT.GetSomeoneElseRemindMeDays();
                         busContactStruct.NonAdminOIISkipped = "true";
-                        busContactStruct.RemindToLogin = System.DateTime.Today.AddDays(remdaysManual).ToString("MM/dd/yyyy");
-                        busContactStruct.RemindMeStartDate = System.DateTime.Today.ToString("MM/dd/yyyy");
+                        busContactStruct.RemindToLogin = System.DateTime.Today.AddDays(remdaysManual).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                        busContactStruct.RemindMeStartDate = System.DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -347,9 +347,9 @@ namespace SetUp.Windows
                         }
                         if (IPPLogin.loginDeferredFor > 0)
                         { // user has deferred the login for some days
-                            busContactStruct.RemindToLogin = System.DateTime.Today.AddDays(IPPLogin.loginDeferredFor).ToString("MM/dd/yyyy");
+                            busContactStruct.RemindToLogin = System.DateTime.Today.AddDays(IPPLogin.loginDeferredFor).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                             busContactStruct.OIISkipCount = "1";
-                            busContactStruct.RemindMeStartDate = System.DateTime.Today.ToString("MM/dd/yyyy");
+                            busContactStruct.RemindMeStartDate = System.DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         }
                         if (IPPLogin.loginDeferredFor == 0)
                         {//User selected the option Never

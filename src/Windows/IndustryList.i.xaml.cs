@@ -44,7 +44,6 @@ namespace SetUp.Windows
         public IndustryList()
         {
             InitializeComponent();
-            strIndustryFlavor = GetFlavour();
             m_ProxyQB = new SetUp.Utils.ProxyToQB();
             // GetADRContent leaves its result in the shared ADRContent slot. Each result is copied
             // out and the slot is cleared before the next fetch, so a fetch that fills nothing
@@ -52,6 +51,8 @@ namespace SetUp.Windows
             m_ProxyQB.GetADRContent("Interview");
             SetUp.ViewModel.QuickSetupViewModel.Instance.interviewADR = SetUp.ViewModel.QuickSetupViewModel.Instance.ADRContent;
             SetUp.ViewModel.QuickSetupViewModel.Instance.ADRContent = null;
+            // The flavour's industry is looked up in the interview content just fetched.
+            strIndustryFlavor = GetFlavour();
             m_ProxyQB.GetADRContent("StarterFiles");
             SetUp.ViewModel.QuickSetupViewModel.Instance.starterFilesADR = SetUp.ViewModel.QuickSetupViewModel.Instance.ADRContent;
             SetUp.ViewModel.QuickSetupViewModel.Instance.ADRContent = null;
@@ -352,6 +353,7 @@ namespace SetUp.Windows
                     catch (Exception ex)
                     {
                         TraceMessage.Error("error occured at BindGridDataAccounts: " + ex.ToString());
+                        continue;
                     }
                     XmlNode iPmAccountNode = ipmNode.SelectSingleNode("Account");
                     // Only accounts whose Group is "core" are shown. An Account without a Group

@@ -159,7 +159,7 @@ namespace SetUp.Windows
                     string remindmeDate = SetUp.Utils.realmManagmentUtils.getRemindMeDate(frequencyNonAdminRemindDays.ToString());
                     // The skip date and the reminder date use the same MM/dd/yyyy format as
                     // getRemindMeDate.
-                    string skipClickedDate = DateTime.Today.ToString("MM/dd/yyyy");
+                    string skipClickedDate = DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
                     RemindMeLoginWindow.SetTheReminderDate(remindmeDate, skipClickedDate);
 
@@ -218,17 +218,20 @@ namespace SetUp.Windows
             tAdminMail.Text = SetUp.Utils.ProxyToQB.GetTheAdminEmailID();
 
             TextBoxWatermark();
-            // Close only queues closing. The sign-in dialog is then shown modally, and the code
-            // after it runs once that dialog returns.
+            // With the prompt turned off the window is hidden, not closed, so it stays alive as the
+            // owner of the modal sign-in dialog; once that dialog returns the window closes and
+            // loading stops.
             if (!SetUp.Utils.Helper.ShowPreROAScreen)
             {
+                this.Hide();
+                RemindMeLoginWindow wizard = new RemindMeLoginWindow(SetUp.Utils.Helper.SourceWorkflow, this);
+                wizard.ShowTheWindow();
+                wizard.ShowDialog();
                 // This is a programmatic close, so the confirmation prompt in Window_Closing is
                 // skipped.
                 bUserClosedManually = false;
                 this.Close();
-                RemindMeLoginWindow wizard = new RemindMeLoginWindow(SetUp.Utils.Helper.SourceWorkflow, this);
-                wizard.ShowTheWindow();
-                wizard.ShowDialog();
+                return;
             }
 
             if (!SetUp.Utils.Helper.IsEnableSomeOneElse)
@@ -375,9 +378,9 @@ namespace SetUp.Windows
 
         private void tAdminMail_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
-            // The box is only cleared on focus when there is no stored admin email, so a prefilled
-            // address is kept.
-            if (string.IsNullOrEmpty(SetUp.Utils.ProxyToQB.GetTheAdminEmailID()))
+            // The box is only cleared on focus when there is no stored admin email and it holds
+            // the watermark, so a prefilled or typed address is kept.
+            if (string.IsNullOrEmpty(SetUp.Utils.ProxyToQB.GetTheAdminEmailID()) && (tAdminMail.Text == AdminDefText || tAdminMail.Text == AdminDefTextAddUser))
             {
                 tAdminMail.Foreground = Brushes.Black;
                 tAdminMail.FontStyle = FontStyles.Normal;

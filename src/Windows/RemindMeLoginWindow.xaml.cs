@@ -114,7 +114,7 @@ namespace SetUp.Windows
         private void btnRemindMeLater_Click(object sender, RoutedEventArgs e)
         {
             string remindMeDate = realmManagmentUtils.getRemindMeDate(m_remindMeDays.ToString());
-            SetTheReminderDate(remindMeDate, DateTime.Today.ToString("MM/dd/yyyy"));
+            SetTheReminderDate(remindMeDate, DateTime.Today.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture));
             realmManagmentUtils.LogMessage(realmManagmentUtils.CURRENT_TRACKING_WINDOW + ":RemindMe-User clicked REMINDMELATER, reminder on " + remindMeDate);
 
             ManagedCommon.Model.CustomMessageBox.ShowOKMsg(this, realmManagmentUtils.returnDisplayMessageforAdmin(m_remindMeDays, m_remainingSkipDays), "Sign in reminder",

@@ -146,6 +146,7 @@ namespace SetUp.Windows
             // 1.5, so a 1500-pixel-wide parent becomes 1000 DIP.
             double dpiScaleX = Win32Apis.GetDeviceCaps(desktopWindowDC, (int)DeviceCap.LOGPIXELSX) / 96.0f;
             double dpiScaleY = Win32Apis.GetDeviceCaps(desktopWindowDC, (int)DeviceCap.LOGPIXELSY) / 96.0f;
+            Win32Apis.ReleaseDC(windowHandle, desktopWindowDC);
             int widthInDip = Convert.ToInt32(ParentWidth / dpiScaleX);
             int heightInDip = Convert.ToInt32(ParentHeight / dpiScaleY);
             if ((MainGrid.Height < heightInDip) || (MainGrid.Width < widthInDip))

@@ -125,9 +125,9 @@ namespace SetUp.Windows
         private void VideoBrowser_LoadCompleted(object sender, NavigationEventArgs e)
         {
             mshtml.HTMLDocumentClass doc = VideoBrowser.Document as mshtml.HTMLDocumentClass;
-            // Hides scrollbars in the loaded page; this assumes the document is an MSHTML
-            // document, otherwise doc is null and the next line throws.
-            doc.documentElement.style.overflow = "hidden";
+            // Hides scrollbars in the loaded page when it is an MSHTML document.
+            if (doc != null)
+                doc.documentElement.style.overflow = "hidden";
         }
 
        

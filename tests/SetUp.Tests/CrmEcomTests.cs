@@ -203,6 +203,10 @@ namespace SetUp.Tests
             }
             string refused;
             Assert.Equal(HttpStatusCode.ServiceUnavailable, CRMNetworkCommands.SendCommand("http://127.0.0.1:" + LocalServer.FreePort() + "/", "GET", 2000, out refused));
+
+            // A timeout that is not a number keeps the default.
+            Config("[CRM]\nTimeOut=5s\n");
+            Assert.Equal(5000, new ServiceConfigHelper().getTimeoutInMilliseconds());
         }
 
         // ---- E-commerce add-on ----

@@ -62,9 +62,10 @@ namespace SetUp.Tests
         public void ALeadInErrorWaitsInTheImportsListToFix()
         {
             ImportedLead noName = new ImportedLead { CompanyName = "Nameless Co" }, named = Lead("Named Lead");
-            ImportLeadsWPFViewModel vm = Fresh(noName, named);
+            ImportedLead nullName = new ImportedLead { LeadName = null, CompanyName = "Unnamed Co" };
+            ImportLeadsWPFViewModel vm = Fresh(noName, named, nullName);
             vm.resolveLeadsDuplicates();
-            Assert.Equal(new[] { noName }, vm.DuplicateLeadsFromSource);
+            Assert.Equal(new[] { noName, nullName }, vm.DuplicateLeadsFromSource);
             Assert.Equal(new[] { named }, vm.Leads);
         }
 

@@ -39,7 +39,7 @@ namespace SetUp.Tests
             vm.contactNameXML = "<QBContactNames><QBContactName>Zed Co</QBContactName><QBContactName>Acme</QBContactName></QBContactNames>";
             Contact ann1 = NewContact("Ann", "Customer"), ann2 = NewContact("Ann", "Vendor"), zed = NewContact("Zed Co", "Vendor");
             Contact bob = NewContact("Bob", "Customer"), skipped = NewContact("Cal", null);
-            foreach (Contact c in new[] { ann1, bob, zed, ann2, skipped, new Contact() })
+            foreach (Contact c in new[] { ann1, bob, zed, ann2, skipped, null, new Contact() })
                 vm.Contacts.Add(c);
 
             vm.resolveContactsDuplicates();
@@ -73,7 +73,7 @@ namespace SetUp.Tests
             Assert.True(contact.HasErrors);
             contact.Name = "Smith: " + new string('x', 40);
             Assert.False(contact.HasErrors);
-            Assert.Equal(40, contact.Name.Length);
+            Assert.Equal(41, contact.Name.Length);
             Assert.DoesNotContain(":", contact.Name);
 
             contact.IsVendor = true;
@@ -159,6 +159,7 @@ namespace SetUp.Tests
             Assert.Equal("555-0103", contacts[0].AltPhone);
             Assert.Equal("Springfield", contacts[0].City);
             Assert.Equal("62701", contacts[0].Zip);
+            Assert.Equal("12 Elm St, Springfield, IL, 62701", new YahooOAuth().ParseLeadsXML(feed).First().Address);
         }
 
         private const string GoogleFeed = "<feed xmlns='http://www.w3.org/2005/Atom' xmlns:gd='http://schemas.google.com/g/2005'>"

@@ -126,9 +126,9 @@ namespace SetUp.Windows.CRM
         {
             // automatically launch default browser 
             Hyperlink hyperlink = new Hyperlink();
-            // This constructor sets OriginalSource to the hyperlink, which is the only thing
-            // Hyperlink_Click reads. The routed event is left null.
-            RoutedEventArgs args = new RoutedEventArgs(null, hyperlink);
+            // This constructor sets OriginalSource to the hyperlink, which Hyperlink_Click reads;
+            // the routed event lets it mark the args handled.
+            RoutedEventArgs args = new RoutedEventArgs(Hyperlink.ClickEvent, hyperlink);
             hyperlink.NavigateUri = new Uri(_CRMNotOptedLearnMoreLink);
             Hyperlink_Click(sender, args);
         }
@@ -174,8 +174,9 @@ namespace SetUp.Windows.CRM
             _CRMNotOptedLearnMoreLink = ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "LearnMoreLink") ?? _CRMNotOptedLearnMoreLink;
             tbCRMOptedCRMHeaderText.Text = ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "CRMOptedCRMHeaderText") ?? _CRMOptedCRMHeaderText;
             // The EULA value is parsed as inline XAML inside one Paragraph. A configured override
-            // must be valid inline content, with links given as Hyperlink NavigateUri.
-            rtbCRMOptedEulaText.Document = convertTextToFlowDocument(ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "CRMOptedEulaText") ?? _CRMOptedEulaText);
+            // must be valid inline content, with links given as Hyperlink NavigateUri; a blank or
+            // unparsable one gives way to the built-in text.
+            rtbCRMOptedEulaText.Document = convertTextToFlowDocument(ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "CRMOptedEulaText") ?? _CRMOptedEulaText) ?? convertTextToFlowDocument(_CRMOptedEulaText);
             tbCRMOptedCallUsText.Text = ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "CRMOptedCallUsText") ?? _CRMOptedCallUsText;
             tbCRMOptedPhoneNumber.Text = ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "CRMOptedPhoneNumber") ?? _CRMOptedPhoneNumber;
             btnCRMOptedAcceptEula.Content = ConfigEngine.Instance.GetValue(_APPNAME, _UIELEMENTBLOCK, "CRMOptedAcceptButtonName") ?? _CRMOptedAcceptButtonName;

@@ -85,16 +85,16 @@ namespace SetUp.Windows.ImportAccounts
                     System.Windows.Controls.TextBox t = (System.Windows.Controls.TextBox)e.EditingElement;
                     if (t.Text != "")
                     {
-                        float f;
+                        double f;
                         // Currency style with en-US allows text such as "$1,234.50" or "(12.00)".
                         // If parsing fails, f stays 0 and the limit check passes.
-                        float.TryParse(t.Text.ToString(), System.Globalization.NumberStyles.Currency,
+                        double.TryParse(t.Text.ToString(), System.Globalization.NumberStyles.Currency,
                             System.Globalization.CultureInfo.GetCultureInfo("en-US"), out f);
-                        // f is a float, so large inputs are rounded before the comparison. A value
-                        // close to the limit may compare differently than its typed text suggests.
+                        // An over-limit value is not committed: the cell stays in edit.
                         if (f > openBalLimit)
                         {
                             System.Windows.MessageBox.Show(String.Format(Resource.errMsgAccntOpenBalFormat, ((Account)e.Row.Item).AccntName));
+                            e.Cancel = true;
                             return;
                         }
                     }

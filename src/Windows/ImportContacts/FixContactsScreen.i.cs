@@ -78,9 +78,8 @@ namespace SetUp.Windows.ImportContacts
             progressMessage = new ProgressMessage();
             progressMessage.ProgressText = "Hang on, we're adding your contacts... This may take a moment.";
             int ThreeHundredSec = 300;
-            // Integer division: a Size of 250 gives 250 / 100 * 300 = 600, and any Size under 100
-            // gives 0.
-            int timeForEachPercent = ((contactList.Size / 100) * ThreeHundredSec);
+            // A Size of 250 gives 250 * 300 / 100 = 750.
+            int timeForEachPercent = contactList.Size * ThreeHundredSec / 100;
             progressMessage.TimePerPercent = timeForEachPercent;
 
             // The worker is created inside the queued action on the dispatcher thread. That way

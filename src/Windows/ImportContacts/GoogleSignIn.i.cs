@@ -63,13 +63,13 @@ namespace SetUp.Windows.ImportContacts
         /// </summary>
         private void oAuthWebBrowser_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            HTMLDocument htmlDocument = (HTMLDocument)this.oAuthWebBrowser.Document;
+            HTMLDocument htmlDocument = this.oAuthWebBrowser.Document as HTMLDocument;
             if (htmlDocument != null)
             {
                 htmlDocument.body.style.overflow = "hidden";
             }
 
-            if (((HTMLDocument)this.oAuthWebBrowser.Document).url.StartsWith
+            if (htmlDocument != null && htmlDocument.url.StartsWith
                    ("https://accounts.google.com/o/oauth1/approval"))
             {
                 //Iterate through all the elements in HTML if url contains approval code

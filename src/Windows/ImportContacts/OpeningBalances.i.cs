@@ -66,7 +66,7 @@ namespace SetUp.Windows.ImportContacts
             {
                 dataGridRow.IsSelected = true;
                 if (selectedIndex >= 0)
-                    ((System.Windows.Controls.DataGridRow)dataGridContacts.ItemContainerGenerator.ContainerFromIndex(selectedIndex)).IsSelected = false;
+                    dataGridContacts.SelectedItems.Remove(dataGridContacts.Items[selectedIndex]);
             }
         }
 
@@ -137,11 +137,12 @@ namespace SetUp.Windows.ImportContacts
                     else if (Dot != null && Dot.Name != null && SetUpTasksWPFViewModel.Instance.NameListOfContactsDictionary.ContainsKey(Dot.Name) &&
                             SetUpTasksWPFViewModel.Instance.NameListOfContactsDictionary[Dot.Name].Count > 1)
                     {
-                        // Every contact listed under the name moves to the duplicates, including
-                        // ones not in Contacts. Remove simply returns false for those.
+                        // Every contact listed under the name moves to the duplicates once,
+                        // including ones not in Contacts. Remove simply returns false for those.
                         foreach (Contact tempdot in SetUpTasksWPFViewModel.Instance.NameListOfContactsDictionary[Dot.Name].ToArray())
                         {
-                            dupContact.Add(tempdot);
+                            if (!dupContact.Contains(tempdot))
+                                dupContact.Add(tempdot);
                             finalContact.Remove(tempdot);
                         }
                     }

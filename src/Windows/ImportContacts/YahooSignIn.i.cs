@@ -64,13 +64,13 @@ namespace SetUp.Windows.ImportContacts
         /// </summary>
         private void oAuthWebBrowser_LoadCompleted(object sender, NavigationEventArgs e)
         {
-            HTMLDocument htmlDocument = (HTMLDocument)this.oAuthWebBrowser.Document;
+            HTMLDocument htmlDocument = this.oAuthWebBrowser.Document as HTMLDocument;
             if (htmlDocument != null)
             {
                 htmlDocument.body.style.overflow = "hidden";
             }
 
-            IHTMLElement htmlElement = ((HTMLDocument)this.oAuthWebBrowser.Document).getElementById("shortCode");
+            IHTMLElement htmlElement = htmlDocument?.getElementById("shortCode");
             if (htmlElement != null && !string.IsNullOrEmpty(htmlElement.innerHTML))
             {
                 this.verificationcode = htmlElement.innerHTML;

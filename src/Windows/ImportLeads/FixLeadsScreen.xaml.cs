@@ -50,9 +50,8 @@ namespace SetUp.Windows.ImportLeads
             progressMessage = new ProgressMessage();
             progressMessage.ProgressText = "Hang on, we're adding your leads... This may take a moment.";
             int averageAddTime = 300;
-            // Integer division, so any list under 100 leads gives 0. For example, 250 leads gives
-            // 2 * 300 = 600.
-            int maxTime = (listOfImportedLeads.Count / 100) * averageAddTime;
+            // For example, 250 leads gives 250 * 300 / 100 = 750.
+            int maxTime = listOfImportedLeads.Count * averageAddTime / 100;
             progressMessage.TimePerPercent = maxTime;
 
                 // BeginInvoke only queues this action, even at Send priority, so showWindow below

@@ -336,7 +336,7 @@ namespace SetUp.ViewModel
                 if (!OpeningBalance.HasValue || !IsValidOpenBalance)
                     return 0.0;
                 else
-                    return Convert.ToDouble(OpeningBalance.Value);
+                    return OpeningBalance.Value;
             }
             set
             {
@@ -352,7 +352,7 @@ namespace SetUp.ViewModel
                 // A null value leaves IsValidOpenBalance as it was.
                 if (value.HasValue)
                 {
-                    _openingBalance = Convert.ToDouble(value.Value);
+                    _openingBalance = value.Value;
                     if (_openingBalance > sMaxOpenBalance)
                         IsValidOpenBalance = false;
                     else

@@ -54,12 +54,10 @@ namespace SetUp.ViewModel
                     return;
                 }
 
-                Contact[] contacts = (Contact[])value;
-
                 // Clearing first makes assignment a replacement; duplicate entries in the array
                 // are kept.
                 this.emailContacts.Clear();
-                foreach (Contact contact in contacts)
+                foreach (Contact contact in value)
                 {
                     this.emailContacts.Add(contact);
                 }

@@ -69,7 +69,7 @@ namespace SetUp.ViewModel
 
         private static void RemoveWatermark(UIElement control)
         {
-            AdornerLayer layer = AdornerLayer.GetAdornerLayer(control as Visual);
+            AdornerLayer layer = AdornerLayer.GetAdornerLayer(control);
 
             // layer could be null if control is no longer in the visual tree
             if (layer != null)
@@ -97,7 +97,7 @@ namespace SetUp.ViewModel
 
         private static void ShowWatermark(Control control)
         {
-            AdornerLayer layer = AdornerLayer.GetAdornerLayer(control as Visual);
+            AdornerLayer layer = AdornerLayer.GetAdornerLayer(control);
 
             // layer could be null if control is no longer in the visual tree
             if (layer != null)

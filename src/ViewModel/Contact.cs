@@ -92,8 +92,7 @@ namespace SetUp.ViewModel
                     {
                         // A non-empty name clears HasErrors directly without running validateMe.
                         // For example, "A:B" is stored as "AB".
-                        string temp = value.Replace(":", ""); //bug582. ':' is not a valid char in QB name
-                        _name = temp; 
+                        _name = value.Replace(":", ""); //bug582. ':' is not a valid char in QB name
                         SetUpTasksWPFViewModel.Instance.AllowMPaste = true; //781- allow paste while adding name
                         HasErrors = false;
                     }

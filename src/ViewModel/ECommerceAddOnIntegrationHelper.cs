@@ -341,11 +341,10 @@ namespace SetUp.ViewModel
 
         private static bool execPreROAScreen()
         {
-            string strQBECommerceHelpLink = ECommerce_QB_PREROA_COMMAND;
             ECommerceAddOnIntegrationHelper.LogECommerceEvent(ECommerceAddOnIntegrationManager.kECommercePreROAScreen, ECommerceAddOnIntegrationManager.utmSource);
 
 
-            return ExecQBCommand(strQBECommerceHelpLink);
+            return ExecQBCommand(ECommerce_QB_PREROA_COMMAND);
         }
 
         private static bool ExecQBCommand(string cmd)

@@ -101,8 +101,6 @@ namespace SetUp.ViewModel
                 // leadRequest it sets. With no leads, the outputs stay empty.
                 if (Leads.Count > 0)
                 {
-                    ContactList ContactList = new ContactList();
-
                     // Lists
                     ObservableCollection<ImportedLead> sourseLeads = this.Leads;
                     ObservableCollection<ImportedLead> SourceUnresolvedLeads = this.DuplicateLeadsFromSource;

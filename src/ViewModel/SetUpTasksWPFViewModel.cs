@@ -89,7 +89,6 @@ namespace SetUp.ViewModel
             NameListOfContactsDictionary.Clear();
             if (this.Contacts.Count > 0)
             {
-                ContactList nameListOfContacts = new ContactList();
                 ObservableCollection<Contact> contactList = this.Contacts;
                 ObservableCollection<Contact> duplicateContactsFromSourceList = this.DuplicateContactsFromSource;
                 ObservableCollection<Contact> duplicateContactsFromQBList = this.DuplicateContactsFromQB;
@@ -165,7 +164,6 @@ namespace SetUp.ViewModel
             NameListOfItemsDictionary.Clear();
             if (this.Items.Count > 0)
             {
-                ItemList nameListOfItems = new ItemList();
                 ObservableCollection<Item> itemsList = this.Items;
                 ObservableCollection<Item> duplicateItemsFromSourceList = this.DuplicateItemsFromSource;
                 ObservableCollection<Item> duplicateItemsFromQBList = this.DuplicateItemsFromQB;

@@ -171,8 +171,8 @@ namespace SetUp.ViewModel
                 {
                     // Only the upper bound is tested, so negative balances of any size count as
                     // valid.
-                    double num = (Double)_openBal;
-                    if (num > sMaxOpenBalance)
+                    double balance = (Double)_openBal;
+                    if (balance > sMaxOpenBalance)
                     {
                         IsValidOpenBalance = false;
                     }
@@ -184,7 +184,7 @@ namespace SetUp.ViewModel
                     {
                         // Uses the current culture, so the decimal separator in the XML string
                         // depends on the machine.
-                        _openBalStr = Convert.ToString(num);
+                        _openBalStr = Convert.ToString(balance);
                     }
                     else
                     {

@@ -112,9 +112,9 @@ namespace SetUp.ViewModel
                             }
                             else
                             {
-                                List<Contact> contactObj = new List<Contact>();
-                                contactObj.Add(contact);
-                                NameListOfContactsDictionary.Add(contact.Name, contactObj);
+                                List<Contact> sameNameContacts = new List<Contact>();
+                                sameNameContacts.Add(contact);
+                                NameListOfContactsDictionary.Add(contact.Name, sameNameContacts);
                             }
                         }
                     }
@@ -183,9 +183,9 @@ namespace SetUp.ViewModel
                         }
                         else
                         {
-                            List<Item> itemObj = new List<Item>();
-                            itemObj.Add(item);
-                            NameListOfItemsDictionary.Add(item.ItemName, itemObj);
+                            List<Item> sameNameItems = new List<Item>();
+                            sameNameItems.Add(item);
+                            NameListOfItemsDictionary.Add(item.ItemName, sameNameItems);
                         }
                     }
                 }
@@ -512,10 +512,10 @@ namespace SetUp.ViewModel
                     // Retrieve the localalname - without prefix etc
                     string elementName = nI.Current.Name;
 
-                    string res = nI.Current.Value;
-                    if (res != null)
+                    string itemName = nI.Current.Value;
+                    if (itemName != null)
                     {
-                        QBItemsList.Add(res);
+                        QBItemsList.Add(itemName);
                     }
                 }
             }
@@ -648,10 +648,10 @@ namespace SetUp.ViewModel
                         QBContactsList.Clear();
                         for (int i = 0; i < contactTable.Rows.Count; i++)
                         {
-                            string res = (contactTable.Rows[i][0]).ToString();
-                            if (res != null)
+                            string contactName = (contactTable.Rows[i][0]).ToString();
+                            if (contactName != null)
                             {
-                                QBContactsList.Add(res);
+                                QBContactsList.Add(contactName);
                             }
                         }
                     }

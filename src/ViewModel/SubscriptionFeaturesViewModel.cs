@@ -297,15 +297,15 @@ namespace SetUp.ViewModel
         /// </summary>
         public void HandleStart(String featureAbbreviation)
         {
-            var features = FeaturesList.FirstOrDefault(x => x.GetAbbreviation().Equals(featureAbbreviation));
-            if (features == null) return;
-            if (_startClickHandlers.ContainsKey(features.GetAbbreviation()))
+            var feature = FeaturesList.FirstOrDefault(x => x.GetAbbreviation().Equals(featureAbbreviation));
+            if (feature == null) return;
+            if (_startClickHandlers.ContainsKey(feature.GetAbbreviation()))
             {
-                _startClickHandlers[features.GetAbbreviation()](features);
+                _startClickHandlers[feature.GetAbbreviation()](feature);
             }
-            else if (!string.IsNullOrEmpty(features.NotConfiguredQbCommand))
+            else if (!string.IsNullOrEmpty(feature.NotConfiguredQbCommand))
             {
-                _subscriptionFeaturesHelper.ExecQBCommand(features.NotConfiguredQbCommand);
+                _subscriptionFeaturesHelper.ExecQBCommand(feature.NotConfiguredQbCommand);
             }
         }
 
@@ -315,20 +315,20 @@ namespace SetUp.ViewModel
         /// </summary>
         public void HandleGo(String featureAbbreviation)
         {
-            var features = FeaturesList.FirstOrDefault(x => x.GetAbbreviation().Equals(featureAbbreviation));
-            if (features == null) return;
-            if (_goClickHandlers.ContainsKey(features.GetAbbreviation()))
+            var feature = FeaturesList.FirstOrDefault(x => x.GetAbbreviation().Equals(featureAbbreviation));
+            if (feature == null) return;
+            if (_goClickHandlers.ContainsKey(feature.GetAbbreviation()))
             {
-                _goClickHandlers[features.GetAbbreviation()](features);
+                _goClickHandlers[feature.GetAbbreviation()](feature);
             }
-            else if (!string.IsNullOrEmpty(features.ConfiguredQbCommand))
+            else if (!string.IsNullOrEmpty(feature.ConfiguredQbCommand))
             {
-                _subscriptionFeaturesHelper.ExecQBCommand(features.ConfiguredQbCommand);
+                _subscriptionFeaturesHelper.ExecQBCommand(feature.ConfiguredQbCommand);
 
-                var seriesQBCommand = String.Format("EventTypeName=ESDDashBoard ESDContext=GoFeatureClick Feature={0}",
-                    features.GetAbbreviation());
+                var trackGoFeature = String.Format("EventTypeName=ESDDashBoard ESDContext=GoFeatureClick Feature={0}",
+                    feature.GetAbbreviation());
 
-                _subscriptionFeaturesHelper.TrackESDScreenEvents(seriesQBCommand); // track user go to feature 
+                _subscriptionFeaturesHelper.TrackESDScreenEvents(trackGoFeature); // track user go to feature 
             }
         }
 

@@ -350,7 +350,7 @@ namespace SetUp.ViewModel
                     {
                         // The response and the listener are closed once the write has finished,
                         // which is awaited before the stream is disposed.
-                        output.WriteAsync(buffer, 0, buffer.Length).ContinueWith((task2) =>
+                        output.WriteAsync(buffer, 0, buffer.Length).ContinueWith((task) =>
                         {
 
                             response.Close();
@@ -390,15 +390,15 @@ namespace SetUp.ViewModel
                 }
 
             }
-            catch (AuthorizationException ex1)
+            catch (AuthorizationException ex)
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
-                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.PrimaryBackgroundWorker_DoWork Exception: " + ex1.ToString());
+                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.PrimaryBackgroundWorker_DoWork Exception: " + ex.ToString());
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
-                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.PrimaryBackgroundWorker_DoWork Exception: " + ex2.ToString());
+                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.PrimaryBackgroundWorker_DoWork Exception: " + ex.ToString());
             }
         }
 
@@ -442,17 +442,17 @@ namespace SetUp.ViewModel
                     m_primaryBackgroundWorker.RunWorkerAsync();
                 }
             }
-            catch (AuthorizationException ex1)
+            catch (AuthorizationException ex)
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
                 ECommerceWindowState = ECommerceIntegrationWindowState.Error;
-                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.ExecuteWebgilityAuthAndActivate Exception: " + ex1.ToString());
+                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.ExecuteWebgilityAuthAndActivate Exception: " + ex.ToString());
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 WebgilityAuthorizationState = AuthorizationState.ErrorCompleted;
                 ECommerceWindowState = ECommerceIntegrationWindowState.Error;
-                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.ExecuteWebgilityAuthAndActivate Exception: " + ex2.ToString());
+                TraceMessage.Error("ECommerceAddOnIntegrationViewModel.ExecuteWebgilityAuthAndActivate Exception: " + ex.ToString());
             }
         }
         public void CancelBackgroundWorker()

@@ -154,9 +154,9 @@ namespace SetUp.Utils
                 {
                     var data_bytes = Encoding.UTF8.GetBytes(data);
                     req.ContentLength = data_bytes.Length;
-                    using (var log_stream = req.GetRequestStream())
+                    using (var request_stream = req.GetRequestStream())
                     {
-                        log_stream.Write(data_bytes, 0, data_bytes.Length);
+                        request_stream.Write(data_bytes, 0, data_bytes.Length);
                     }
                 }
 

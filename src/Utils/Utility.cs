@@ -87,8 +87,8 @@ namespace SetUp.Utils
         public static bool IsOIISignedIn(string signedInUser)
         {
             var authProperties = new IUSOptions(signedInUser, false, null);
-            WebHeaderCollection iNotificationContact = IUSHelper.GetOAuth2Header(authProperties);
-            return iNotificationContact != null;
+            WebHeaderCollection oAuth2Header = IUSHelper.GetOAuth2Header(authProperties);
+            return oAuth2Header != null;
         }
         public static string getCompanyFileName()
         {
@@ -105,13 +105,13 @@ namespace SetUp.Utils
             try
             {
                 var authProperties = new IUSOptions(signedInUser, false, null);
-                WebHeaderCollection iNotificationContact = IUSHelper.GetOAuth2Header(authProperties);
+                WebHeaderCollection oAuth2Header = IUSHelper.GetOAuth2Header(authProperties);
 
-                if (iNotificationContact != null)
+                if (oAuth2Header != null)
                 {
                     // ElementAt(0) throws when no Authorization value exists; the catch below
                     // turns that into an empty token.
-                    token = iNotificationContact.GetValues("Authorization").ElementAt(0);
+                    token = oAuth2Header.GetValues("Authorization").ElementAt(0);
                 }
                 else
                 {

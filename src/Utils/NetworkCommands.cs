@@ -41,8 +41,7 @@ namespace SetUp.Utils {
         statusCode = SendCommand(url, verb, timeout, out response,
                     headers, contentType, null, payload);
         stopwatch.Stop();
-        var optionsElapsedTime = stopwatch.ElapsedMilliseconds;
-        TraceMessage.Info($"Time Taken To send {verb} Request : {optionsElapsedTime.ToString()}");
+        TraceMessage.Info($"Time Taken To send {verb} Request : {stopwatch.ElapsedMilliseconds.ToString()}");
 
         // Only 500 and 503 are retried. Any other non-OK status, including the 408 that
         // SendCommand reports on timeout, is returned right away.

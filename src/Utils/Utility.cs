@@ -76,8 +76,7 @@ namespace SetUp.Utils
         public static bool IsInternetConnectionAvailable()
         {
             int lpdwFlags;
-            bool isInternetAvailable = NativeExternMethods.InternetGetConnectedState(out lpdwFlags, 0);
-            return isInternetAvailable;
+            return NativeExternMethods.InternetGetConnectedState(out lpdwFlags, 0);
         }
 
         /// <summary>
@@ -87,8 +86,7 @@ namespace SetUp.Utils
         public static bool IsOIISignedIn(string signedInUser)
         {
             var authProperties = new IUSOptions(signedInUser, false, null);
-            WebHeaderCollection oAuth2Header = IUSHelper.GetOAuth2Header(authProperties);
-            return oAuth2Header != null;
+            return IUSHelper.GetOAuth2Header(authProperties) != null;
         }
         public static string getCompanyFileName()
         {

@@ -240,8 +240,7 @@ namespace SetUp.Utils
             // The <Bold> markers are left in the string for the message box to interpret. The day
             // count is inserted as {0}.
             string messageforsomeoneelse = "We'll remind you in another <Bold> {0} <Bold> days to sign in to your\nIntuit account.\n";
-            string newMessage = String.Format(messageforsomeoneelse, frequencyDays.ToString());
-            return newMessage;
+            return String.Format(messageforsomeoneelse, frequencyDays.ToString());
         }
 
         static public bool isLimitedSkipEnabledforSomeoneElse()
@@ -297,8 +296,7 @@ namespace SetUp.Utils
         {
             // {0} is the reminder interval. {1} is the number of days left before sign-in is
             // required to keep access to the company file.
-            string message = string.Format("We'll remind you in another <Bold> {0} <Bold> days to sign in to your\nIntuit account.\n\nNote that you'll have to do this within next <Bold> {1} <Bold> days to\ncontinue accessing your company file.", skipdays, remainingSkipDays.ToString());
-            return message;
+            return string.Format("We'll remind you in another <Bold> {0} <Bold> days to sign in to your\nIntuit account.\n\nNote that you'll have to do this within next <Bold> {1} <Bold> days to\ncontinue accessing your company file.", skipdays, remainingSkipDays.ToString());
         }
 
         public static string getTotalAdminSkipDays()

@@ -87,11 +87,11 @@ namespace SetUp.Utils {
           try {
             // Stores and folders are skipped by display name, so the check only matches stores and
             // folders named in exactly this form.
-            if (rStore.Name != "Public Folders") {
+            if (rStore.Name != Constants.PUBLIC_FOLDERS) {
               rFolders = rStore.IPMRootFolder.Folders;
               if (rFolders != null && rFolders.Count > 0) {
                 foreach (RDOFolder rFolder in rFolders) {
-                  if (rFolder.Name != "Sync Issues" && rFolder.Name != "Search Folders" && rFolder.Name != "Deleted Items") {
+                  if (rFolder.Name != Constants.SYNCH_ISSUES && rFolder.Name != Constants.SEARCH_FOLDERS && rFolder.Name != Constants.DELETED_ITEMS) {
                     if (rFolder.DefaultItemType == Outlook.OlItemType.olContactItem) {
                       // Only direct children of each store's root are scanned. Contact folders
                       // nested deeper are not included.

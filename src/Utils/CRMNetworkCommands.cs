@@ -191,7 +191,7 @@ namespace SetUp.Utils
                     if (webEx.Response != null)
                     {
                         HttpWebResponse r = (HttpWebResponse)webEx.Response;
-                        result = ((HttpWebResponse)webEx.Response).StatusCode;
+                        result = r.StatusCode;
                         using (var errorResponse = r.GetResponseStream())
                         {
                             using (StreamReader reader = new StreamReader(errorResponse))

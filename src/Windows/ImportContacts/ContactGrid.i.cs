@@ -81,8 +81,7 @@ namespace SetUp.Windows.ImportContacts
                     contactCount++;
                 }
             }
-            var counter = contactCount.ToString();
-            NameCounter.Text = counter;
+            NameCounter.Text = contactCount.ToString();
         }
 
         /// <summary>
@@ -146,8 +145,7 @@ namespace SetUp.Windows.ImportContacts
             // Stops the Click from bubbling further up from the column header.
             e.Handled = true;
 
-            var counter = cCounter.ToString();
-            NameCounter.Text = counter;
+            NameCounter.Text = cCounter.ToString();
         }
 
         /// <summary>
@@ -185,8 +183,7 @@ namespace SetUp.Windows.ImportContacts
                     contactCount++;
                 }
             }
-            var counter = contactCount.ToString();
-            NameCounter.Text = counter;
+            NameCounter.Text = contactCount.ToString();
         }
     }
 }

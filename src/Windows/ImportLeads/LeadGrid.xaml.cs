@@ -55,8 +55,7 @@ namespace SetUp.Windows.ImportLeads
                 }
             }
 
-            string displayText = counter.ToString();
-            NameCounter.Text = displayText;
+            NameCounter.Text = counter.ToString();
         }
 
         private void SelectAllButton_Click(object sender, RoutedEventArgs e)
@@ -79,8 +78,7 @@ namespace SetUp.Windows.ImportLeads
             }
             e.Handled = true;
 
-            string displayText = count.ToString();
-            NameCounter.Text = displayText;
+            NameCounter.Text = count.ToString();
         }
 
       
@@ -127,8 +125,7 @@ namespace SetUp.Windows.ImportLeads
                 }
             }
 
-            string displayText = counter.ToString();
-            NameCounter.Text = displayText;
+            NameCounter.Text = counter.ToString();
         }
     }
 }

@@ -63,12 +63,12 @@ namespace SetUp.Windows.ImportLeads
             Button sendingButton = (Button)sender;
             // The header button's DataContext is its header string. "Skip" shows 0; any other
             // value commits the edit and shows the count of all rows, named or not.
-            string visiblity = (string)sendingButton.DataContext;
-            if (visiblity == null) return;
+            string selected = (string)sendingButton.DataContext;
+            if (selected == null) return;
             int count;
             ObservableCollection<ImportedLead> dataContext = this.DataContext as ObservableCollection<ImportedLead>;
             count = dataContext.Count;
-            if (visiblity == "Skip")
+            if (selected == "Skip")
             {
                 count = 0;
             }

@@ -227,8 +227,8 @@ namespace SetUp.Windows.ImportAccounts
             // With no accounts, nothing is serialized or sent.
             if (SetUpTasksWPFViewModel.Instance.Accounts.Count > 0)
             {
-                AccountList prodList = new AccountList();
-                prodList.AllAccounts = SetUpTasksWPFViewModel.Instance.Accounts.ToArray();
+                AccountList accountList = new AccountList();
+                accountList.AllAccounts = SetUpTasksWPFViewModel.Instance.Accounts.ToArray();
 
                 string xmlData = null;
                 MemoryStream memStream = new MemoryStream();
@@ -237,7 +237,7 @@ namespace SetUp.Windows.ImportAccounts
                 // A writer created with Encoding.UTF8 emits a byte-order mark and an XML
                 // declaration in front of the root element.
                 XmlTextWriter xmlWriter = new XmlTextWriter(memStream, System.Text.Encoding.UTF8);
-                ser.Serialize(xmlWriter, prodList);
+                ser.Serialize(xmlWriter, accountList);
                 // BaseStream is the stream passed to the writer, so this reads back the bytes just
                 // serialized.
                 memStream = (MemoryStream)xmlWriter.BaseStream;
@@ -245,8 +245,8 @@ namespace SetUp.Windows.ImportAccounts
 
                 // Cutting at the root element drops the decoded byte-order mark and the XML
                 // declaration. Only the QBAccountsAdd element and its contents are passed on.
-                int nEndPos = xmlData.IndexOf("<QBAccountsAdd");
-                xmlData = xmlData.Substring(nEndPos);
+                int nStartPos = xmlData.IndexOf("<QBAccountsAdd");
+                xmlData = xmlData.Substring(nStartPos);
                 return m_ProxyToQB.SaveQBAccounts(xmlData);
             }
             return true;

@@ -57,8 +57,8 @@ namespace SetUp.Windows.ImportItems
                     // Keeps the text from the first "<Items" onward. This drops the XML
                     // declaration and any byte-order mark before it. If that text is absent,
                     // IndexOf gives -1 and Substring throws.
-                    int Len = strXml.IndexOf("<Items");
-                    strXml = strXml.Substring(Len);
+                    int startPos = strXml.IndexOf("<Items");
+                    strXml = strXml.Substring(startPos);
 
                     ProxyToQB proxy_to_qb = new ProxyToQB();
                     if (!proxy_to_qb.SaveQBItems(strXml, (int)rbType))

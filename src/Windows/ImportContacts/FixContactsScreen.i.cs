@@ -79,8 +79,7 @@ namespace SetUp.Windows.ImportContacts
             progressMessage.ProgressText = "Hang on, we're adding your contacts... This may take a moment.";
             int ThreeHundredSec = 300;
             // A Size of 250 gives 250 * 300 / 100 = 750.
-            int timeForEachPercent = contactList.Size * ThreeHundredSec / 100;
-            progressMessage.TimePerPercent = timeForEachPercent;
+            progressMessage.TimePerPercent = contactList.Size * ThreeHundredSec / 100;
 
             // The worker is created inside the queued action on the dispatcher thread. That way
             // RunWorkerCompleted returns to that thread and can close windows and show message

@@ -51,8 +51,7 @@ namespace SetUp.Windows.ImportLeads
             progressMessage.ProgressText = "Hang on, we're adding your leads... This may take a moment.";
             int averageAddTime = 300;
             // For example, 250 leads gives 250 * 300 / 100 = 750.
-            int maxTime = listOfImportedLeads.Count * averageAddTime / 100;
-            progressMessage.TimePerPercent = maxTime;
+            progressMessage.TimePerPercent = listOfImportedLeads.Count * averageAddTime / 100;
 
                 // BeginInvoke only queues this action, even at Send priority, so showWindow below
                 // is called before the worker starts.
@@ -97,7 +96,7 @@ namespace SetUp.Windows.ImportLeads
 
                     importBackgroundWorker.RunWorkerAsync();
                 };
-                DispatcherOperation dispatcherOp = progressMessage.Dispatcher.BeginInvoke(DispatcherPriority.Send, action);
+                progressMessage.Dispatcher.BeginInvoke(DispatcherPriority.Send, action);
                 progressMessage.showWindow(mainLeadsScreen.HostImportLeadWindow);
             }
         

@@ -260,8 +260,7 @@ namespace SetUp.Windows.ImportAccounts
         {
 
             UTF8Encoding encoding = new UTF8Encoding();
-            String constructedString = encoding.GetString(characters);
-            return (constructedString);
+            return encoding.GetString(characters);
         }
 	}
 }

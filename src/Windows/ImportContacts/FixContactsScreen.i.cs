@@ -144,8 +144,7 @@ namespace SetUp.Windows.ImportContacts
         string UTF8ByteArrayToString(Byte[] characters)
         {
             UTF8Encoding encoding = new UTF8Encoding();
-            String constructedString = encoding.GetString(characters);
-            return (constructedString);
+            return encoding.GetString(characters);
         }
 
         /// <summary>

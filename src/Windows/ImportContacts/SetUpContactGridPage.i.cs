@@ -41,8 +41,7 @@ namespace SetUp.Windows.ImportContacts
         {
 
             UTF8Encoding encoding = new UTF8Encoding();
-            String constructedString = encoding.GetString(characters);
-            return (constructedString);
+            return encoding.GetString(characters);
         }
 
         /// <summary>

@@ -76,8 +76,7 @@ namespace SetUp.Windows.ImportItems
         private String UTF8ByteArrayToString(Byte[] characters)
         {
             UTF8Encoding encoding = new UTF8Encoding();
-            String constructedString = encoding.GetString(characters);
-            return (constructedString);
+            return encoding.GetString(characters);
         }
 
         private void FixItemsSourceDuplicates_Click(object sender, RoutedEventArgs e)

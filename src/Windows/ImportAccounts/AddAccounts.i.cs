@@ -88,7 +88,7 @@ namespace SetUp.Windows.ImportAccounts
                         double f;
                         // Currency style with en-US allows text such as "$1,234.50" or "(12.00)".
                         // If parsing fails, f stays 0 and the limit check passes.
-                        double.TryParse(t.Text.ToString(), System.Globalization.NumberStyles.Currency,
+                        double.TryParse(t.Text, System.Globalization.NumberStyles.Currency,
                             System.Globalization.CultureInfo.GetCultureInfo("en-US"), out f);
                         // An over-limit value is not committed: the cell stays in edit.
                         if (f > openBalLimit)

@@ -350,7 +350,7 @@ namespace SetUp.Windows.ImportContacts
                 if (outlookApp != null)
                 {
                     // Get installed version of Microsoft Outlook.
-                    outlookVersion = outlookApp.Version.ToString().Substring(0, 4);
+                    outlookVersion = outlookApp.Version.Substring(0, 4);
                 }
                 else
                     return false;

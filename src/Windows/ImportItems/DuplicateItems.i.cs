@@ -98,14 +98,14 @@ namespace SetUp.Windows.ImportItems
 
         private void SetBorderBrush(int row)
         {
-            var control = WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<DataGrid>(this), row) as Control;
+            var control = WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<DataGrid>(this), row);
             control.BorderBrush = new BrushConverter().ConvertFromString("#5E7ECC") as SolidColorBrush;
             control.BorderThickness = new Thickness(0, 0, 0, 2);
         }
 
         private void ResetBorderBrush(int row)
         {
-            var control = WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<DataGrid>(this), row) as Control;
+            var control = WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<DataGrid>(this), row);
             control.BorderThickness = new Thickness(0, 0, 0, 0);
         }
 

@@ -94,17 +94,17 @@ namespace SetUp.Windows.ImportLeads
         {
             // The row has to be realized in the visual tree of the first DataGrid under this
             // window.
-            Control cell = (Control)WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>
+            Control gridRow = WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>
                 (this), row);
-            cell.BorderBrush = new BrushConverter().ConvertFromString("#5E7ECC") as SolidColorBrush;
-            cell.BorderThickness = new Thickness(0, 0, 0, 2);
+            gridRow.BorderBrush = new BrushConverter().ConvertFromString("#5E7ECC") as SolidColorBrush;
+            gridRow.BorderThickness = new Thickness(0, 0, 0, 2);
         }
 
         private void ResetBorderBrush(int row)
         {
-            Control cell = (Control)WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>
+            Control gridRow = WPFVisualTreeHelper.GetRow(WPFVisualTreeHelper.GetVisualChild<System.Windows.Controls.DataGrid>
                 (this), row);
-            cell.BorderThickness = new Thickness(0, 0, 0, 0);
+            gridRow.BorderThickness = new Thickness(0, 0, 0, 0);
         }
 
         private void continueButton_Click(object sender, RoutedEventArgs e)

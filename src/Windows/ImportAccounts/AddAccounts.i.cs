@@ -12,7 +12,6 @@ using System.Windows.Threading;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using System.Windows.Controls;
 using SetUp.Controls;
 using SetUp.Resources;
 using SetUp.Utils;

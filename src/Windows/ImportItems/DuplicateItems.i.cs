@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;
 using DataGrid = System.Windows.Controls.DataGrid;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;
 using DataGrid = System.Windows.Controls.DataGrid;

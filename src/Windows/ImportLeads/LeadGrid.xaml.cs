@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using SetUp.Utils;
 using SetUp.Controls;
-using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using SetUp.ViewModel;
 using LeadCenter.Model;

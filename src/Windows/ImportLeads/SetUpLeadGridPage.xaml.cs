@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using SetUp.Utils;
-using System.Windows.Controls;
 using System.Windows.Navigation;
 using SetUp.ViewModel;
 using LeadCenter.Model;

@@ -78,8 +78,7 @@ namespace SetUp.Windows.CRM
         {
             // FindResource throws if the key is missing. A resource that is not an ImageSource
             // leaves the header image empty.
-            var response = FindResource("bannerLogoImage") as System.Windows.Media.ImageSource;
-            HeaderImage.Source = response;
+            HeaderImage.Source = FindResource("bannerLogoImage") as System.Windows.Media.ImageSource;
         }
 
         /// <summary>

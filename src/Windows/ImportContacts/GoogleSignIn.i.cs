@@ -81,10 +81,10 @@ namespace SetUp.Windows.ImportContacts
                     // code. Close does not end the loop, so the last such element wins.
                     if (!string.IsNullOrEmpty(htmlElement.innerText))
                     {
-                        string sr = htmlElement.innerText;
-                        if (!sr.Contains("@") && !sr.ToLower().Contains("quickbooks"))
+                        string boldText = htmlElement.innerText;
+                        if (!boldText.Contains("@") && !boldText.ToLower().Contains("quickbooks"))
                         {
-                            this.verificationcode = sr;
+                            this.verificationcode = boldText;
                             this.Close();
                         }
                     }

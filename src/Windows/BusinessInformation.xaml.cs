@@ -275,12 +275,12 @@ namespace SetUp.Windows
             // The combo box shows the Description texts, not the enum names. After sorting, an
             // item's index no longer matches the enum value, so btnCreateCompany_Click recovers
             // the ID from the displayed text.
-            CountryNames = (string[])ESIUtility.EnumToList(typeof(CountryList));
+            CountryNames = ESIUtility.EnumToList(typeof(CountryList));
             this.CmbBox_CountryName.DataContext = CountryNames.OrderBy(name => name);
 
 
             // The states are left in enum order, which is also alphabetical by code.
-            CmbBox_StateName.DataContext = (string[])ESIUtility.EnumToList(typeof(StateList));
+            CmbBox_StateName.DataContext = ESIUtility.EnumToList(typeof(StateList));
             // Bug 10554 : Overriding In Activation Of Screens In Setup Manager
             // Handle Visibility Of Current Screen
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(BusinessInformation_IsVisibleChanged);

@@ -228,7 +228,7 @@ namespace SetUp.Windows
                         try
                         {
                             Uri BelLogo = new Uri(@"pack://application:,,,/SetUp;Component/Resources/Images/qbbel.ico", UriKind.RelativeOrAbsolute);
-                            this.Icon = BitmapFrame.Create(BelLogo) as ImageSource;
+                            this.Icon = BitmapFrame.Create(BelLogo);
 
                         }
                         catch (Exception e)

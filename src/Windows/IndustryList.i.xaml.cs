@@ -592,7 +592,7 @@ namespace SetUp.Windows
                 lstBox_Industry.ItemsSource = wordList;
                 if (lstBox_Industry.Items != null && lstBox_Industry.Items.Count > 0)
                 {
-                    AutomationProperties.SetName((DependencyObject)txtBox_Industry, "Auto Suggestions list is opened, use arrow keys to select");
+                    AutomationProperties.SetName(txtBox_Industry, "Auto Suggestions list is opened, use arrow keys to select");
                 }
 
             }

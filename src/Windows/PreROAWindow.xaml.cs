@@ -110,7 +110,7 @@ namespace SetUp.Windows
                 {
                     err = "Enter the admin's email or admin's user ID to proceed.\n\nNote that this email will be used for all subsequent logins\nto Intuit connected services like Payments, Payroll and\nTsheets.";
 
-                    ManagedCommon.Model.CustomMessageBox.ShowOK((Window)Window.GetWindow(this), err,
+                    ManagedCommon.Model.CustomMessageBox.ShowOK(Window.GetWindow(this), err,
                         MessageBoxTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation, 14, true);
                     tAdminMail.Focus();
                     Keyboard.Focus(tAdminMail);

@@ -367,7 +367,7 @@ namespace SetUp.Windows
                 string strGroup = "", strName = "", strAccountType = "";
                 bool isSelected = false;
                 string strGroupType = "";
-                int strID = 0;
+                int accountID = 0;
 
                 doc.LoadXml(adrStarterFile);
 
@@ -405,7 +405,7 @@ namespace SetUp.Windows
                         {
                             strName = chldNode.Attributes["Name"].Value;
                             strAccountType = chldNode.Attributes["Type"].Value;
-                            strID = Convert.ToInt32(chldNode.Attributes["ID"].Value);
+                            accountID = Convert.ToInt32(chldNode.Attributes["ID"].Value);
 
                             strGroup = chldNode.Attributes["Group"].Value;
                             // Accounts in the "core" group start selected. Every other group
@@ -421,7 +421,7 @@ namespace SetUp.Windows
 
                      strGroupType= GetAccountType(strAccountType);
 
-                            dttblIndustryAccounts.Rows.Add(new object[] { strID, strName, strAccountType, strGroup, isSelected, strGroupType });
+                            dttblIndustryAccounts.Rows.Add(new object[] { accountID, strName, strAccountType, strGroup, isSelected, strGroupType });
                             if (selectedIndustryNode.ChildNodes[i].HasChildNodes == true)
                             {
                                 for (int j = 0; j < selectedIndustryNode.ChildNodes[i].ChildNodes.Count; j++)
@@ -434,7 +434,7 @@ namespace SetUp.Windows
                                     // sub-account shows five spaces and its parent shows two.
                                     strName = "   " + subChldNode.Attributes["Name"].Value;
                                     strAccountType = subChldNode.Attributes["Type"].Value;
-                                    strID = Convert.ToInt32(subChldNode.Attributes["ID"].Value);
+                                    accountID = Convert.ToInt32(subChldNode.Attributes["ID"].Value);
                                     strGroup = subChldNode.Attributes["Group"].Value;
                                     if (subChldNode.Attributes["Group"].Value == "core")
                                     {
@@ -447,7 +447,7 @@ namespace SetUp.Windows
 
                                     strGroupType = GetAccountType(strAccountType);
 
-                                    dttblIndustryAccounts.Rows.Add(new object[] { strID, strName, strAccountType, strGroup, isSelected, strGroupType });
+                                    dttblIndustryAccounts.Rows.Add(new object[] { accountID, strName, strAccountType, strGroup, isSelected, strGroupType });
                                 }
                             }
 
@@ -464,50 +464,50 @@ namespace SetUp.Windows
                     // Clone copies the six-column schema only, with no rows.
                     this.dttblIndustryAccountList = dttblIndustryAccounts.Clone();
 
-                    DataRow[] result = dttblIndustryAccounts.Select("Type='Income'");
-                    if (result.Length != 0)
+                    DataRow[] foundRowsIncome = dttblIndustryAccounts.Select("Type='Income'");
+                    if (foundRowsIncome.Length != 0)
                     {
-                        for (int i = 0; i < result.Length; i++)
+                        for (int i = 0; i < foundRowsIncome.Length; i++)
                         {
                             // ItemArray positions 0 to 5 follow the column order above: ID,
                             // AccountName, Type, Group, IsSelected, AccountType.
-                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(result[i].ItemArray[0]), "  " + Convert.ToString(result[i].ItemArray[1]), Convert.ToString(result[i].ItemArray[2]), Convert.ToString(result[i].ItemArray[3]), Convert.ToBoolean(result[i].ItemArray[4]), Convert.ToString(result[i].ItemArray[5]) });
+                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(foundRowsIncome[i].ItemArray[0]), "  " + Convert.ToString(foundRowsIncome[i].ItemArray[1]), Convert.ToString(foundRowsIncome[i].ItemArray[2]), Convert.ToString(foundRowsIncome[i].ItemArray[3]), Convert.ToBoolean(foundRowsIncome[i].ItemArray[4]), Convert.ToString(foundRowsIncome[i].ItemArray[5]) });
                         }
                     }
 
-                    DataRow[] result1 = dttblIndustryAccounts.Select("Type='CostofGoodsSold'");
-                    if (result1.Length != 0)
+                    DataRow[] foundRowsCostofGoods = dttblIndustryAccounts.Select("Type='CostofGoodsSold'");
+                    if (foundRowsCostofGoods.Length != 0)
                     {
-                        for (int i = 0; i < result1.Length; i++)
+                        for (int i = 0; i < foundRowsCostofGoods.Length; i++)
                         {
-                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(result1[i].ItemArray[0]), "  " + Convert.ToString(result1[i].ItemArray[1]), Convert.ToString(result1[i].ItemArray[2]), Convert.ToString(result1[i].ItemArray[3]), Convert.ToBoolean(result1[i].ItemArray[4]), Convert.ToString(result1[i].ItemArray[5]) });
+                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(foundRowsCostofGoods[i].ItemArray[0]), "  " + Convert.ToString(foundRowsCostofGoods[i].ItemArray[1]), Convert.ToString(foundRowsCostofGoods[i].ItemArray[2]), Convert.ToString(foundRowsCostofGoods[i].ItemArray[3]), Convert.ToBoolean(foundRowsCostofGoods[i].ItemArray[4]), Convert.ToString(foundRowsCostofGoods[i].ItemArray[5]) });
                         }
                     }
 
-                    DataRow[] result2 = dttblIndustryAccounts.Select("Type='Expense'");
-                    if (result2.Length != 0)
+                    DataRow[] foundRowsExpense = dttblIndustryAccounts.Select("Type='Expense'");
+                    if (foundRowsExpense.Length != 0)
                     {
-                        for (int i = 0; i < result2.Length; i++)
+                        for (int i = 0; i < foundRowsExpense.Length; i++)
                         {
-                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(result2[i].ItemArray[0]), "  " + Convert.ToString(result2[i].ItemArray[1]), Convert.ToString(result2[i].ItemArray[2]), Convert.ToString(result2[i].ItemArray[3]), Convert.ToBoolean(result2[i].ItemArray[4]), Convert.ToString(result2[i].ItemArray[5]) });
+                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(foundRowsExpense[i].ItemArray[0]), "  " + Convert.ToString(foundRowsExpense[i].ItemArray[1]), Convert.ToString(foundRowsExpense[i].ItemArray[2]), Convert.ToString(foundRowsExpense[i].ItemArray[3]), Convert.ToBoolean(foundRowsExpense[i].ItemArray[4]), Convert.ToString(foundRowsExpense[i].ItemArray[5]) });
                         }
                     }
 
-                    DataRow[] result3 = dttblIndustryAccounts.Select("Type='OtherIncome'");
-                    if (result3.Length != 0)
+                    DataRow[] foundRowsOtherIncome = dttblIndustryAccounts.Select("Type='OtherIncome'");
+                    if (foundRowsOtherIncome.Length != 0)
                     {
-                        for (int i = 0; i < result3.Length; i++)
+                        for (int i = 0; i < foundRowsOtherIncome.Length; i++)
                         {
-                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(result3[i].ItemArray[0]), "  " + Convert.ToString(result3[i].ItemArray[1]), Convert.ToString(result3[i].ItemArray[2]), Convert.ToString(result3[i].ItemArray[3]), Convert.ToBoolean(result3[i].ItemArray[4]), Convert.ToString(result3[i].ItemArray[5]) });
+                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(foundRowsOtherIncome[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOtherIncome[i].ItemArray[1]), Convert.ToString(foundRowsOtherIncome[i].ItemArray[2]), Convert.ToString(foundRowsOtherIncome[i].ItemArray[3]), Convert.ToBoolean(foundRowsOtherIncome[i].ItemArray[4]), Convert.ToString(foundRowsOtherIncome[i].ItemArray[5]) });
                         }
                     }
 
-                    DataRow[] result4 = dttblIndustryAccounts.Select("Type='OtherExpense'");
-                    if (result4.Length != 0)
+                    DataRow[] foundRowsOtherExpense = dttblIndustryAccounts.Select("Type='OtherExpense'");
+                    if (foundRowsOtherExpense.Length != 0)
                     {
-                        for (int i = 0; i < result4.Length; i++)
+                        for (int i = 0; i < foundRowsOtherExpense.Length; i++)
                         {
-                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(result4[i].ItemArray[0]), "  " + Convert.ToString(result4[i].ItemArray[1]), Convert.ToString(result4[i].ItemArray[2]), Convert.ToString(result4[i].ItemArray[3]), Convert.ToBoolean(result4[i].ItemArray[4]), Convert.ToString(result4[i].ItemArray[5]) });
+                            this.dttblIndustryAccountList.Rows.Add(new object[] { Convert.ToInt32(foundRowsOtherExpense[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOtherExpense[i].ItemArray[1]), Convert.ToString(foundRowsOtherExpense[i].ItemArray[2]), Convert.ToString(foundRowsOtherExpense[i].ItemArray[3]), Convert.ToBoolean(foundRowsOtherExpense[i].ItemArray[4]), Convert.ToString(foundRowsOtherExpense[i].ItemArray[5]) });
                         }
                     }
                 }
@@ -791,7 +791,7 @@ namespace SetUp.Windows
         }
         private void UpdateCreateCompanyFileButtonState()
         {
-            bool bIsCreateCompanyFileButtonVisible = true;
+            bool bIsCreateCompanyFileButtonEnabled = true;
             // For the U.S., the button needs a non-blank ZIP and a phone number that passes the
             // 10-digit rule. For other countries, it needs a non-blank ZIP and a non-empty phone
             // number. A phone number made only of spaces is enough outside the U.S.
@@ -803,7 +803,7 @@ namespace SetUp.Windows
                     (phoneNumberDigits != DigitCountInString(txtBoxPhone.Text)
                     || !IsPhoneValid(txtBoxPhone.Text)))
                 {
-                    bIsCreateCompanyFileButtonVisible = false;
+                    bIsCreateCompanyFileButtonEnabled = false;
                 }
             }
             else
@@ -811,10 +811,10 @@ namespace SetUp.Windows
                 if (string.IsNullOrEmpty(txtBoxPhone.Text) || string.IsNullOrEmpty(txtBoxZip.Text)
                     || txtBoxZip.Text.Trim() == string.Empty)
                 {
-                    bIsCreateCompanyFileButtonVisible = false;
+                    bIsCreateCompanyFileButtonEnabled = false;
                 }
             }
-            btnCreateCompany.IsEnabled = bIsCreateCompanyFileButtonVisible;
+            btnCreateCompany.IsEnabled = bIsCreateCompanyFileButtonEnabled;
         }
         /// <summary>
         /// All eight phone and ZIP handlers below only refresh the button state. Several events are

@@ -54,7 +54,7 @@ namespace SetUp.Windows
 
         const string LOCALEENUS = "en-US";
 
-        private string reamIdForCreateCompany = string.Empty;
+        private string realmIdForCreateCompany = string.Empty;
 
         private Utils.ProxyToQB m_ProxyToQB;
         static ESIMainUserControl instance = null;
@@ -206,18 +206,18 @@ namespace SetUp.Windows
             // the privacy link is hidden.
             if (!mgrVisibility.IsReadyToShowIPP())
             {
-                bimpDetailImage = new BitmapImage(new Uri(BUSINESS_NOLOGIN, UriKind.Relative));
-                bimpPsdLayer = new BitmapImage(new Uri(DETAIL_NOLOGIN, UriKind.Relative));
+                bimpPsdLayer = new BitmapImage(new Uri(BUSINESS_NOLOGIN, UriKind.Relative));
+                bimpDetailImage = new BitmapImage(new Uri(DETAIL_NOLOGIN, UriKind.Relative));
                 //not ready to show IPP
                 this.BusinessInformation.linkPrivacy.Visibility = Visibility.Hidden;
             }
             else
             {
-                bimpDetailImage = new BitmapImage(new Uri(BUSINESS_YESLOGIN, UriKind.Relative));
-                bimpPsdLayer = new BitmapImage(new Uri(DETAIL_YESLOGIN, UriKind.Relative));
+                bimpPsdLayer = new BitmapImage(new Uri(BUSINESS_YESLOGIN, UriKind.Relative));
+                bimpDetailImage = new BitmapImage(new Uri(DETAIL_YESLOGIN, UriKind.Relative));
             }
-            this.BusinessInformation.PsdLayer.Source = bimpDetailImage;
-            this.DetailScreen.progress_01.Source = bimpPsdLayer;
+            this.BusinessInformation.PsdLayer.Source = bimpPsdLayer;
+            this.DetailScreen.progress_01.Source = bimpDetailImage;
                 string Sku = QuickSetupViewModel.Instance.SKU;
                 if (!string.IsNullOrEmpty(Sku))
                 {
@@ -463,7 +463,7 @@ namespace SetUp.Windows
                             // merchant order and the completion handler both read it.
                             if (ippOperation != null && !string.IsNullOrEmpty(ippOperation.IppRealmId))
                             {
-                                reamIdForCreateCompany = ippOperation.IppRealmId;
+                                realmIdForCreateCompany = ippOperation.IppRealmId;
                             }
                         }
                         catch (Exception ex)
@@ -572,11 +572,11 @@ namespace SetUp.Windows
                 IRealm irinfo = new IRealm();
                 QuickBooksInfoLib.ProfileInfo pi = new QuickBooksInfoLib.ProfileInfo();
 
-                QuickBooksInfoLib.ProfileInfo2 object1 = new QuickBooksInfoLib.ProfileInfo2();
+                QuickBooksInfoLib.ProfileInfo2 profileInfo2 = new QuickBooksInfoLib.ProfileInfo2();
 
                 String profileInstallInfo = pi.InstallationInfo;
                 var ser = new System.Web.Script.Serialization.JavaScriptSerializer();
-                var obj = ser.Deserialize<Windows.InstallInfo>(profileInstallInfo);
+                var installInfo = ser.Deserialize<Windows.InstallInfo>(profileInstallInfo);
 
                 irinfo.companyDisplayName = busContactStruct.BusinessName;
                 irinfo.companyRealmName = busContactStruct.LegalName;
@@ -621,9 +621,9 @@ namespace SetUp.Windows
                     irinfo.realmId = ippOperation.IppRealmId;
                 else irinfo.realmId = string.Empty;
 
-                irinfo.VersionYear = obj.VersionYear;
-                irinfo.Release = obj.Release;
-                irinfo.QBFlavor = object1.QBFlavor;
+                irinfo.VersionYear = installInfo.VersionYear;
+                irinfo.Release = installInfo.Release;
+                irinfo.QBFlavor = profileInfo2.QBFlavor;
 
                 Utils.ESIUtility.UpdateCompanyDataToCloudAsync(false, irinfo, null, "CREATECOMPANY");
             }
@@ -649,9 +649,9 @@ namespace SetUp.Windows
             #region CreateAccountTask
             int fedTaxIdOrSSN;
             BusinessOwner businessOwner;
-            if (!string.IsNullOrEmpty(reamIdForCreateCompany))
+            if (!string.IsNullOrEmpty(realmIdForCreateCompany))
             {
-                merchantOrderToBeCreated.RealmId = reamIdForCreateCompany;
+                merchantOrderToBeCreated.RealmId = realmIdForCreateCompany;
             }
             merchantOrderToBeCreated.ApplicationChannel = OnBoardingServiceAccess.CDM.ApplicationChannelTypeEnum.DesktopOnBoarding;
             merchantOrderToBeCreated.Locale = LOCALEENUS;
@@ -757,7 +757,7 @@ namespace SetUp.Windows
                     m_ProxyToQB.SetMerchantOrderID(companyMerchantOrder.Id);
                     // The merchant order's realm is used for setup only when the wizard had no
                     // realm of its own.
-                    if (string.IsNullOrEmpty(reamIdForCreateCompany))
+                    if (string.IsNullOrEmpty(realmIdForCreateCompany))
                     {
                         DataSyncUtils.QBInformation.SetRealmToBeUsedForSetup(companyMerchantOrder.RealmId);
                     }

@@ -325,8 +325,8 @@ namespace SetUp.Windows
             try
             {
                 XmlDocument doc = new XmlDocument();
-                XmlDocument ipmNode = new XmlDocument();
-                XmlDocument doneNode = new XmlDocument();
+                XmlDocument accountDoc = new XmlDocument();
+                XmlDocument subAccountDoc = new XmlDocument();
                 string group = "";
                 string accountsName = "";
                 string accountsType = "";
@@ -345,27 +345,27 @@ namespace SetUp.Windows
 
                 for (int i = 0; i < accountNode.ChildNodes.Count; i++)
                 {
-                    string strAccountNodeXMLiPM = accountNode.ChildNodes[i].OuterXml;
+                    string strAccountXML = accountNode.ChildNodes[i].OuterXml;
                     try
                     {
-                        ipmNode.LoadXml(strAccountNodeXMLiPM);
+                        accountDoc.LoadXml(strAccountXML);
                     }
                     catch (Exception ex)
                     {
                         TraceMessage.Error("error occured at BindGridDataAccounts: " + ex.ToString());
                         continue;
                     }
-                    XmlNode iPmAccountNode = ipmNode.SelectSingleNode("Account");
+                    XmlNode childAccountNode = accountDoc.SelectSingleNode("Account");
                     // Only accounts whose Group is "core" are shown. An Account without a Group
                     // attribute is skipped together with its sub-accounts.
-                    if (iPmAccountNode != null && iPmAccountNode.Attributes["Group"] != null)
+                    if (childAccountNode != null && childAccountNode.Attributes["Group"] != null)
                     {
-                        if (iPmAccountNode.Attributes["Group"].Value == "core")
+                        if (childAccountNode.Attributes["Group"].Value == "core")
                         {
-                            accountsName = iPmAccountNode.Attributes["Name"].Value;
-                            accountsType = iPmAccountNode.Attributes["Type"].Value;
-                            accountId = Convert.ToInt32(iPmAccountNode.Attributes["ID"].Value);
-                            group = iPmAccountNode.Attributes["Group"].Value;
+                            accountsName = childAccountNode.Attributes["Name"].Value;
+                            accountsType = childAccountNode.Attributes["Type"].Value;
+                            accountId = Convert.ToInt32(childAccountNode.Attributes["ID"].Value);
+                            group = childAccountNode.Attributes["Group"].Value;
                             dt.Rows.Add(accountId, accountsName, accountsType, group);
                         }
                         if (accountNode.ChildNodes[i].HasChildNodes)
@@ -373,18 +373,18 @@ namespace SetUp.Windows
                             for (int j = 0; j < accountNode.ChildNodes[i].ChildNodes.Count; j++)
                             {
                                 string strSubAccountsXML = accountNode.ChildNodes[i].ChildNodes[j].OuterXml;
-                                doneNode.LoadXml(strSubAccountsXML);
-                                XmlNode doneAccountNode = doneNode.SelectSingleNode("SubAccount");
-                                if (doneAccountNode.Attributes["Group"].Value == "core")
+                                subAccountDoc.LoadXml(strSubAccountsXML);
+                                XmlNode subAccountNode = subAccountDoc.SelectSingleNode("SubAccount");
+                                if (subAccountNode.Attributes["Group"].Value == "core")
                                 {
                                     // Sub-accounts get three leading spaces here and two more when
                                     // grouped below. For example, "Fuel" is shown as "     Fuel"
                                     // (five spaces) under its head, and a top-level account as "
                                     // Fuel".
-                                    accountsName = "   " + doneAccountNode.Attributes["Name"].Value;
-                                    accountsType = doneAccountNode.Attributes["Type"].Value;
-                                    accountId = Convert.ToInt32(doneAccountNode.Attributes["ID"].Value);
-                                    group = doneAccountNode.Attributes["Group"].Value;
+                                    accountsName = "   " + subAccountNode.Attributes["Name"].Value;
+                                    accountsType = subAccountNode.Attributes["Type"].Value;
+                                    accountId = Convert.ToInt32(subAccountNode.Attributes["ID"].Value);
+                                    group = subAccountNode.Attributes["Group"].Value;
                                     dt.Rows.Add(accountId, accountsName, accountsType, group);
                                 }
                             }
@@ -399,7 +399,7 @@ namespace SetUp.Windows
                 orderedTable.Columns.Add("Type", typeof(System.String));
                 orderedTable.Columns.Add("Group", typeof(System.String));
 
-                List<IndustryAccount> iApp = new List<IndustryAccount>();
+                List<IndustryAccount> industryAccounts = new List<IndustryAccount>();
 
                 // The groups always appear in this fixed order: Income, Cost of Goods Sold,
                 // Expense, Other Income, Other Expense, Other Current Asset. Accounts of any other
@@ -410,11 +410,11 @@ namespace SetUp.Windows
                 if (foundRowsIncome.Length != 0)
                 {
                     orderedTable.Rows.Add("1", "Income Accounts", "Head", "core");
-                    iApp.Add(new IndustryAccount(1, "Income Accounts", "Head", "core"));
+                    industryAccounts.Add(new IndustryAccount(1, "Income Accounts", "Head", "core"));
                     for (int i = 0; i < foundRowsIncome.Length; i++)
                     {
                         orderedTable.Rows.Add(Convert.ToInt32(foundRowsIncome[i].ItemArray[0]), "  " + Convert.ToString(foundRowsIncome[i].ItemArray[1]), Convert.ToString(foundRowsIncome[i].ItemArray[2]), Convert.ToString(foundRowsIncome[i].ItemArray[3]));
-                        iApp.Add(new IndustryAccount(Convert.ToInt32(foundRowsIncome[i].ItemArray[0]), "  " + Convert.ToString(foundRowsIncome[i].ItemArray[1]), Convert.ToString(foundRowsIncome[i].ItemArray[2]), Convert.ToString(foundRowsIncome[i].ItemArray[3])));
+                        industryAccounts.Add(new IndustryAccount(Convert.ToInt32(foundRowsIncome[i].ItemArray[0]), "  " + Convert.ToString(foundRowsIncome[i].ItemArray[1]), Convert.ToString(foundRowsIncome[i].ItemArray[2]), Convert.ToString(foundRowsIncome[i].ItemArray[3])));
                     }
                 }
                 DataRow[] foundRowsCOS;
@@ -422,11 +422,11 @@ namespace SetUp.Windows
                 if (foundRowsCOS.Length != 0)
                 {
                     orderedTable.Rows.Add("1", "Cost of Goods Sold Accounts", "Head", "core");
-                    iApp.Add(new IndustryAccount(1, "Cost of Goods Sold Accounts", "Head", "core"));
+                    industryAccounts.Add(new IndustryAccount(1, "Cost of Goods Sold Accounts", "Head", "core"));
                     for (int i = 0; i < foundRowsCOS.Length; i++)
                     {
                         orderedTable.Rows.Add(Convert.ToInt32(foundRowsCOS[i].ItemArray[0]), "  " + Convert.ToString(foundRowsCOS[i].ItemArray[1]), Convert.ToString(foundRowsCOS[i].ItemArray[2]), Convert.ToString(foundRowsCOS[i].ItemArray[3]));
-                        iApp.Add(new IndustryAccount(Convert.ToInt32(foundRowsCOS[i].ItemArray[0]), "  " + Convert.ToString(foundRowsCOS[i].ItemArray[1]), Convert.ToString(foundRowsCOS[i].ItemArray[2]), Convert.ToString(foundRowsCOS[i].ItemArray[3])));
+                        industryAccounts.Add(new IndustryAccount(Convert.ToInt32(foundRowsCOS[i].ItemArray[0]), "  " + Convert.ToString(foundRowsCOS[i].ItemArray[1]), Convert.ToString(foundRowsCOS[i].ItemArray[2]), Convert.ToString(foundRowsCOS[i].ItemArray[3])));
                     }
                 }
                 DataRow[] foundRowsEXP;
@@ -434,11 +434,11 @@ namespace SetUp.Windows
                 if (foundRowsEXP.Length != 0)
                 {
                     orderedTable.Rows.Add("1", "Expense Accounts", "Head", "core");
-                    iApp.Add(new IndustryAccount(1, "Expense Accounts", "Head", "core"));
+                    industryAccounts.Add(new IndustryAccount(1, "Expense Accounts", "Head", "core"));
                     for (int i = 0; i < foundRowsEXP.Length; i++)
                     {
                         orderedTable.Rows.Add(Convert.ToInt32(foundRowsEXP[i].ItemArray[0]), "  " + Convert.ToString(foundRowsEXP[i].ItemArray[1]), Convert.ToString(foundRowsEXP[i].ItemArray[2]), Convert.ToString(foundRowsEXP[i].ItemArray[3]));
-                        iApp.Add(new IndustryAccount(Convert.ToInt32(foundRowsEXP[i].ItemArray[0]), "  " + Convert.ToString(foundRowsEXP[i].ItemArray[1]), Convert.ToString(foundRowsEXP[i].ItemArray[2]), Convert.ToString(foundRowsEXP[i].ItemArray[3])));
+                        industryAccounts.Add(new IndustryAccount(Convert.ToInt32(foundRowsEXP[i].ItemArray[0]), "  " + Convert.ToString(foundRowsEXP[i].ItemArray[1]), Convert.ToString(foundRowsEXP[i].ItemArray[2]), Convert.ToString(foundRowsEXP[i].ItemArray[3])));
                     }
                 }
                 DataRow[] foundRowsOI;
@@ -446,11 +446,11 @@ namespace SetUp.Windows
                 if (foundRowsOI.Length != 0)
                 {
                     orderedTable.Rows.Add("1", "Other Income Accounts", "Head", "core");
-                    iApp.Add(new IndustryAccount(1, "Other Income Accounts", "Head", "core"));
+                    industryAccounts.Add(new IndustryAccount(1, "Other Income Accounts", "Head", "core"));
                     for (int i = 0; i < foundRowsOI.Length; i++)
                     {
                         orderedTable.Rows.Add(Convert.ToInt32(foundRowsOI[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOI[i].ItemArray[1]), Convert.ToString(foundRowsOI[i].ItemArray[2]), Convert.ToString(foundRowsOI[i].ItemArray[3]));
-                        iApp.Add(new IndustryAccount(Convert.ToInt32(foundRowsOI[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOI[i].ItemArray[1]), Convert.ToString(foundRowsOI[i].ItemArray[2]), Convert.ToString(foundRowsOI[i].ItemArray[3])));
+                        industryAccounts.Add(new IndustryAccount(Convert.ToInt32(foundRowsOI[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOI[i].ItemArray[1]), Convert.ToString(foundRowsOI[i].ItemArray[2]), Convert.ToString(foundRowsOI[i].ItemArray[3])));
                     }
                 }
                 DataRow[] foundRowsOE;
@@ -458,11 +458,11 @@ namespace SetUp.Windows
                 if (foundRowsOE.Length != 0)
                 {
                     orderedTable.Rows.Add("1", "Other Expense Accounts", "Head", "core");
-                    iApp.Add(new IndustryAccount(1, "Other Expense Accounts", "Head", "core"));
+                    industryAccounts.Add(new IndustryAccount(1, "Other Expense Accounts", "Head", "core"));
                     for (int i = 0; i < foundRowsOE.Length; i++)
                     {
                         orderedTable.Rows.Add(Convert.ToInt32(foundRowsOE[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOE[i].ItemArray[1]), Convert.ToString(foundRowsOE[i].ItemArray[2]), Convert.ToString(foundRowsOE[i].ItemArray[3]));
-                        iApp.Add(new IndustryAccount(Convert.ToInt32(foundRowsOE[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOE[i].ItemArray[1]), Convert.ToString(foundRowsOE[i].ItemArray[2]), Convert.ToString(foundRowsOE[i].ItemArray[3])));
+                        industryAccounts.Add(new IndustryAccount(Convert.ToInt32(foundRowsOE[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOE[i].ItemArray[1]), Convert.ToString(foundRowsOE[i].ItemArray[2]), Convert.ToString(foundRowsOE[i].ItemArray[3])));
                     }
                 }
                 DataRow[] foundRowsOCA;
@@ -470,15 +470,15 @@ namespace SetUp.Windows
                 if (foundRowsOCA.Length != 0)
                 {
                     orderedTable.Rows.Add("1", "Other Current Asset Accounts", "Head", "core");
-                    iApp.Add(new IndustryAccount(1, "Other Current Asset Accounts", "Head", "core"));
+                    industryAccounts.Add(new IndustryAccount(1, "Other Current Asset Accounts", "Head", "core"));
                     for (int i = 0; i < foundRowsOCA.Length; i++)
                     {
                         orderedTable.Rows.Add(Convert.ToInt32(foundRowsOCA[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOCA[i].ItemArray[1]), Convert.ToString(foundRowsOCA[i].ItemArray[2]), Convert.ToString(foundRowsOCA[i].ItemArray[3]));
-                        iApp.Add(new IndustryAccount(Convert.ToInt32(foundRowsOCA[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOCA[i].ItemArray[1]), Convert.ToString(foundRowsOCA[i].ItemArray[2]), Convert.ToString(foundRowsOCA[i].ItemArray[3])));
+                        industryAccounts.Add(new IndustryAccount(Convert.ToInt32(foundRowsOCA[i].ItemArray[0]), "  " + Convert.ToString(foundRowsOCA[i].ItemArray[1]), Convert.ToString(foundRowsOCA[i].ItemArray[2]), Convert.ToString(foundRowsOCA[i].ItemArray[3])));
                     }
                 }
 
-                lstIndustryListaccounts.ItemsSource = iApp;
+                lstIndustryListaccounts.ItemsSource = industryAccounts;
             }
             catch (Exception ex)
             {

@@ -947,7 +947,7 @@ namespace SetUp.Windows
                 // industry ID changes.
                 BindGridDataIndustryList();
 
-                AutoSuggestAlgorithm strAlgorithm = new AutoSuggestAlgorithm(System.Windows.Data.CollectionViewSource.GetDefaultView(this.wordList), txtBox_IndustryList);
+                AutoSuggestAlgorithm autoSuggest = new AutoSuggestAlgorithm(System.Windows.Data.CollectionViewSource.GetDefaultView(this.wordList), txtBox_IndustryList);
                 this.lstBox_Industry.Visibility = Visibility.Hidden;
                 this.CheckButtonState();
                 this.SetFieldDataChanged();
@@ -1219,11 +1219,9 @@ namespace SetUp.Windows
         private void PopupCompanyType_Closed(object sender, EventArgs e)
         {
             CompanyType objCompanyType = (CompanyType)sender;
-            int companyTypeIndex;
             // If the popup returns a name that is not in the list, the index is -1 and the tax
             // structure selection is cleared.
-            companyTypeIndex = cmbBox_TaxStructure.Items.IndexOf(objCompanyType.strCompanyType);
-            cmbBox_TaxStructure.SelectedIndex = companyTypeIndex;
+            cmbBox_TaxStructure.SelectedIndex = cmbBox_TaxStructure.Items.IndexOf(objCompanyType.strCompanyType);
         }
 
 

@@ -159,8 +159,7 @@ namespace SetUp.Windows
             SetUpTasksWPFViewModel.Instance.Items.Clear();
             for (int i = 0; i < 10; i++)
             {
-                Item i1 = new Item();
-                SetUpTasksWPFViewModel.Instance.Items.Add(i1);
+                SetUpTasksWPFViewModel.Instance.Items.Add(new Item());
             }
         }
     }

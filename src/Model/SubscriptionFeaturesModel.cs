@@ -476,8 +476,8 @@ namespace SetUp.Model
                 // are set even when no OAuth2 header is available and the command is skipped.
                 if (NeedsIppLogin())
                 {
-                    var iusHelper = ROAHelper.Utils.IUSHelper.GetOAuth2Header(new ROAHelper.Model.IUSOptions(LeftNavigationPane.MyApplications.Model.QIMWrapper.GetSignedInUserName()));
-                    if (iusHelper != null)
+                    var oauth2Header = ROAHelper.Utils.IUSHelper.GetOAuth2Header(new ROAHelper.Model.IUSOptions(LeftNavigationPane.MyApplications.Model.QIMWrapper.GetSignedInUserName()));
+                    if (oauth2Header != null)
                     {
                         _subscriptionFeaturesHelper.ExecQBCommand(idpFeature.NotConfiguredQbCommand + @"?appContext = AppCard");
                     }

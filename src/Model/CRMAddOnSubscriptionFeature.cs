@@ -127,7 +127,7 @@ namespace SetUp.Model
         {
             get
             {
-                return true && (!_bisCRMConfigured);
+                return !_bisCRMConfigured;
             }
         }
 

@@ -120,7 +120,7 @@ namespace SetUp.Model
         {
             get
             {
-                return true && (!_bisECommerceConfigured);
+                return !_bisECommerceConfigured;
             }
         }
 

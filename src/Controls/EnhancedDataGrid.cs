@@ -163,7 +163,7 @@ namespace SetUp.Controls
                 // written, with null args.
                 OnCurrentCellChanged(null);
             }
-            catch (Exception ex) { SetUpTasksWPFViewModel.Instance.IsMPaste = false; Error("Exception in OnExecutedPaste: " + ex.Message.ToString()); }
+            catch (Exception ex) { SetUpTasksWPFViewModel.Instance.IsMPaste = false; Error("Exception in OnExecutedPaste: " + ex.Message); }
         }
 
         /// <summary>

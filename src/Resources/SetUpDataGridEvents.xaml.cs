@@ -1,4 +1,3 @@
-using System.Windows.Controls;
 using SetUp.Controls;
 using SetUp.Utils;
 using SetUp.ViewModel;

@@ -17,7 +17,7 @@ using ManagedCommon.Utils.Tracing;
 namespace SetUp.Windows
 {
     /// <summary>
-    /// Interaction logic for IndustryList.i.xaml
+    /// Interaction logic for IndustryList.xaml
     /// </summary>
     public partial class IndustryList : Window
     {

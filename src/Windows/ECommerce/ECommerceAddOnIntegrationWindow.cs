@@ -9,7 +9,7 @@ using ManagedCommon.Utils.Tracing;
 namespace SetUp.Windows.ECommerce
 {
     /// <summary>
-    /// Interaction logic for ECommerceAddOnIntegrationWindow.i.xaml
+    /// Interaction logic for ECommerceAddOnIntegrationWindow.xaml
     /// </summary>
     public partial class ECommerceAddOnIntegrationWindow : Window
     {

@@ -19,7 +19,7 @@ using Redemption;
 namespace SetUp.Windows.ImportContacts
 {
     /// <summary>
-    /// Interaction logic for ChooseContacts.i.xaml
+    /// Interaction logic for ChooseContacts.xaml
     /// </summary>
     public partial class ChooseContacts : System.Windows.Controls.UserControl
     {

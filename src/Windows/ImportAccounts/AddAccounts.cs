@@ -40,7 +40,7 @@ namespace SetUp.Windows.ImportAccounts
         /// Upper bound for an opening balance, just under ten trillion. Cell edits are checked
         /// against it here. ValidateBeforeSave does not check it again.
         /// </summary>
-        private readonly double openBalLimit = 9.99999999999999e+12;
+        private readonly double openBalLimit = 9999999999999.99;
         string QBACCNTS_TAG = "<QBAccountsAdd>";
         string QBACCNTS_ENDTAG = "</QBAccountsAdd>";
         string QBACCNT_TAG = "<QBAccount>";
